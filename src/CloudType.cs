@@ -1,0 +1,7 @@
+/// <summary>
+/// Which direction a cloud operation goes: save or load.
+/// </summary>
+public enum CloudType {
+	Save,
+	Load
+}

@@ -1,0 +1,89 @@
+using UnityEngine;
+
+public abstract class DGSingleton<T> : MonoBehaviour where T : DGSingleton<T> {
+	private static T _instance;
+	public static T Instance {
+		get {
+			// Unity's null check also catches a destroyed instance, which is then found or created
+			// again.
+			if (DGSingleton<T>._instance == null) {
+				DGSingleton<T>._instance = UnityEngine.Object.FindObjectOfType<T> ();
+				if (!(bool)(UnityEngine.Object)DGSingleton<T>._instance) {
+					// With none in the scene, a new object named after the type is created.
+					DGSingleton<T>._instance = new GameObject (typeof(T).ToString ()).AddComponent<T> ();
+				}
+			}
+
+			return DGSingleton<T>._instance;
+		}
+	}
+
+	public virtual void Awake() {
+		// The first instance is kept across scenes, and any later duplicate destroys itself.
+		if (DGSingleton<T>._instance == null) {
+			DGSingleton<T>._instance = this as T;
+			DontDestroyOnLoad(gameObject);
+		} else {
+			Destroy (gameObject);
+		}
+	}
+
+	private void OnApplicationQuit () {
+		DGSingleton<T>._instance = (T)null;
+	}
+	#region instance Methods *
+
+	#region Public Virtual Methods *
+
+
+
+	#endregion
+
+	#region Public Methods *
+
+
+
+	#endregion
+
+
+	#region Event Handlers *
+
+
+
+	#endregion
+
+
+	#region Internal Methods *
+
+
+	#endregion
+
+	#endregion
+
+
+	#region Custom Methods *
+
+
+
+
+	#endregion
+
+	#region Public Value *
+
+
+
+	#endregion
+
+	#region Private Value *
+
+
+
+	#endregion
+
+
+	#region Properties *
+
+
+
+	#endregion
+}

@@ -1,0 +1,32 @@
+namespace Facebook.Unity.Example
+{
+    using UnityEngine;
+
+    internal class Pay : MenuBase
+    {
+        private string payProduct = string.Empty;
+
+        protected override void GetGui()
+        {
+            this.LabelAndTextField("Product: ", ref this.payProduct);
+
+            if (this.Button("Call Pay"))
+            {
+                this.CallFBPay();
+            }
+
+            GUILayout.Space(10);
+        }
+
+        private void CallFBPay()
+        {
+            // Requests a canvas payment for one unit of the entered product with action
+            // "purchaseitem"; the result goes to HandleResult.
+            FB.Canvas.Pay(
+                this.payProduct,
+                "purchaseitem",
+                1,
+                callback: this.HandleResult);
+        }
+    }
+}
