@@ -83,7 +83,7 @@ public class DGPicture : MonoBehaviour
 
 	public void SetPictureWithSprite(ImageType type, Sprite sprite)
 	{
-		if (type == ImageType.UI)
+		if (type == ImageType.UIImage)
 		{
 			gameObject.GetComponent<Image>().sprite = sprite;
 		}
@@ -177,7 +177,7 @@ public class DGPicture : MonoBehaviour
 					Vector2.one * 0.5F,
 					1.0f);
 
-				if (type == ImageType.UI)
+				if (type == ImageType.UIImage)
 				{
 					obj.GetComponent<Image>().sprite = sprite;
 				}

@@ -13,8 +13,8 @@ public class TouchCharacter : MonoBehaviour
 
 	public void OnMouseDown() {
 		m_dragPos = Input.mousePosition;
-		// The idle Tweener is paused during the drag so it doesn't fight the manual rotation.
-		m_character.GetComponent<Tweener> ().enabled = false;
+		// The idle Tween is paused during the drag so it doesn't fight the manual rotation.
+		m_character.GetComponent<Tween> ().enabled = false;
 	}
 
 	public void OnMouseDrag() {
@@ -25,6 +25,6 @@ public class TouchCharacter : MonoBehaviour
 	}
 
 	public void OnMouseUp() {
-		m_character.GetComponent<Tweener> ().enabled = true;
+		m_character.GetComponent<Tween> ().enabled = true;
 	}
 }
