@@ -700,7 +700,7 @@ public class StageManager : MonoBehaviour
         }
     }
 
-    void ShadowSwitch(bool isOn)
+    public void ShadowSwitch(bool isOn)
     {
         if (light != null)
         {

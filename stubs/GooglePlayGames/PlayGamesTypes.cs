@@ -1,0 +1,19 @@
+// Stand-in for the Google Play Games plugin types that its own files in src name (IClientImpl): declared only, since no game code reaches them.
+namespace GooglePlayGames.Native.PInvoke
+{
+	public class PlatformConfiguration
+	{
+	}
+}
+
+namespace GooglePlayGames.BasicApi
+{
+	public enum CommonStatusCodes
+	{
+		Success = 0
+	}
+
+	public class PlayerStats
+	{
+	}
+}

@@ -1,0 +1,125 @@
+// Stand-in for Unity's assets (Texture2D, RenderTexture, Sprite, Mesh, Material, Font, AudioClip, AnimationClip)
+// and Resources.Load, which returns what the host registered (Engine.RegisterResource).
+using System;
+
+namespace UnityEngine
+{
+    public enum TextureFormat { ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
+
+    public class Texture : Object
+    {
+        internal int m_width, m_height;
+        public int width => m_width;
+        public int height => m_height;
+    }
+
+    /// <summary>No pixels: only the size. LoadImage reads it from a PNG or JPEG header.</summary>
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            m_width = width;
+            m_height = height;
+        }
+
+        /// <summary>Takes the image's size; bytes that are no PNG or JPEG give Unity's 8x8 "unsupported" texture.</summary>
+        public bool LoadImage(byte[] data)
+        {
+            if (ImageSize(data, out int w, out int h)) { m_width = w; m_height = h; return true; }
+            m_width = m_height = 8;
+            return false;
+        }
+
+        public void ReadPixels(Rect source, int destX, int destY) { }
+
+        static bool ImageSize(byte[] d, out int w, out int h)
+        {
+            w = h = 0;
+            if (d == null) return false;
+            // PNG: signature, then the IHDR chunk with big-endian width and height at bytes 16..23.
+            if (d.Length >= 24 && d[0] == 0x89 && d[1] == 'P' && d[2] == 'N' && d[3] == 'G')
+            {
+                w = d[16] << 24 | d[17] << 16 | d[18] << 8 | d[19];
+                h = d[20] << 24 | d[21] << 16 | d[22] << 8 | d[23];
+                return w > 0 && h > 0;
+            }
+            // JPEG: walk the segments to a start-of-frame marker (C0..CF but C4, C8, CC).
+            if (d.Length >= 4 && d[0] == 0xFF && d[1] == 0xD8)
+            {
+                int i = 2;
+                while (i + 9 < d.Length && d[i] == 0xFF)
+                {
+                    int marker = d[i + 1], len = d[i + 2] << 8 | d[i + 3];
+                    if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+                    {
+                        h = d[i + 5] << 8 | d[i + 6];
+                        w = d[i + 7] << 8 | d[i + 8];
+                        return w > 0 && h > 0;
+                    }
+                    i += 2 + len;
+                }
+            }
+            return false;
+        }
+    }
+
+    public class RenderTexture : Texture
+    {
+        public RenderTexture(int width, int height, int depth)
+        {
+            m_width = width;
+            m_height = height;
+        }
+
+        public static RenderTexture active { get; set; }
+    }
+
+    public class Sprite : Object
+    {
+        Sprite() { }
+
+        public Texture2D texture { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
+            new Sprite { texture = texture };
+    }
+
+    public class Mesh : Object { }
+
+    public class Material : Object
+    {
+        /// <summary>Not Unity's (which takes a Shader): a blank material for the host's placeholders.</summary>
+        public Material() { }
+
+        public Material(Material source)
+        {
+            color = source.color;
+            name = source.name;
+        }
+
+        public Color color { get; set; } = Color.white;
+    }
+
+    public class Font : Object { }
+
+    /// <summary>Not Unity's public constructor (Unity makes clips with AudioClip.Create): for the host's placeholders.</summary>
+    public class AudioClip : Object { }
+
+    public class AnimationClip : Object { }
+
+    public static class Resources
+    {
+        public static Object Load(string path) => Engine.LoadResource(path);
+
+        public static Object Load(string path, Type systemTypeInstance) => As(Engine.LoadResource(path), systemTypeInstance);
+
+        public static T Load<T>(string path) where T : Object => (T)As(Engine.LoadResource(path), typeof(T));
+
+        static Object As(Object o, Type type)
+        {
+            if (o == null || type.IsInstanceOfType(o)) return o;
+            if (o is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+            return null;
+        }
+    }
+}
