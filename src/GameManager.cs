@@ -86,7 +86,7 @@ public class GameManager : MonoBehaviour {
 		string temptime = PlayerPrefs.GetString("DailyBonusTimer", string.Empty);//다일 보상 타이머
 		string tempcount = PlayerPrefs.GetString("DailyBonusCount", string.Empty); //다일 보상 일수
 		int count = 0;
-		// Count is the next reward day. Missing or unreadable data counts as a first reward.
+		// Count is the next reward day. With no claim saved yet, the first reward is paid at once.
 		if (tempcount.CompareTo(string.Empty) == 0)
 		{
 			count = 0;
@@ -105,7 +105,7 @@ public class GameManager : MonoBehaviour {
 			}
 		}
 
-		if (count == 0) //시작시 보상
+		if (count == 0 && temptime.CompareTo(string.Empty) == 0) //시작시 보상
 		{
 			if (m_popDailyBonus != null)
 			{

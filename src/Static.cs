@@ -142,7 +142,8 @@ public static class Static {
 		long delay = s_lifeTime - NowTime();
 		if (s_isNotifications && s_lifeCount < s_maxLifeCount && delay > 0) {
 			NotificationManager.SendWithAppIcon(
-				2, TimeSpan.FromSeconds(delay), "Golf Hero", I2.Loc.LocalizationManager.GetTermTranslation("golf_ball_full"),
+				2, TimeSpan.FromSeconds(delay), I2.Loc.LocalizationManager.GetTermTranslation("golf_ball_full_title"),
+				I2.Loc.LocalizationManager.GetTermTranslation("golf_ball_full"),
 				Color.white, NotificationIcon.Bell);
 		}
 	}

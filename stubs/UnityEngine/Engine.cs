@@ -22,9 +22,10 @@
 //   void  Engine.SetAnimationLength(string name, float seconds)
 //           Length of an Animator state or legacy Animation clip of that name (default 1 s).
 //   float Engine.frameTime            real seconds per frame (default 0.02); deltaTime = frameTime * timeScale.
-//   void  Engine.Frame()              one frame: Start of new components, FixedUpdate + physics steps for the
-//                                     frame's scaled time, Update, coroutines and Invokes due, animation clocks,
-//                                     LateUpdate, Destroys, WaitForEndOfFrame coroutines, then a pending scene load.
+//   void  Engine.Frame()              one frame: Destroys asked for between frames, Start of new components,
+//                                     FixedUpdate + physics steps for the frame's scaled time, Update, coroutines
+//                                     and Invokes due, animation clocks, LateUpdate, Destroys, WaitForEndOfFrame
+//                                     coroutines, then a pending scene load.
 //   void  Engine.Frames(int n)
 //   void  Engine.RunSeconds(float seconds)      frames until that much real (unscaled) time has passed.
 //   bool  Engine.RunUntil(Func<bool> done, int maxFrames = 10000)   true once done() holds (checked before each frame).
@@ -45,6 +46,11 @@
 //   List<string>    Engine.socialUI       "achievements" / "leaderboard" for each Social.Show...UI call.
 //   List<Exception> Engine.errors         exceptions thrown by messages, coroutines and Invokes (Unity logs and
 //                                         goes on; so does this, and keeps them here).
+// Notes for scene and resource builders: build only objects and field values there (as a scene file would);
+// AddComponent gives a script Unity's serializer defaults (null serialized strings, arrays, Lists and
+// [Serializable] objects filled in); UI components turn the object's Transform into a RectTransform; a WWW
+// request completes by the frame after it was made. Other non-Unity public members, for builders and tests:
+// new Material(), new AudioClip() (blank placeholders) and the Collision constructor above.
 // Non-Unity member that game code may read: Animator.IsPlaying(string stateName) is true while that state was
 // the last one played and its length has not run out (scaled time, only while the Animator is active and enabled).
 // Social stand-in: the local user "local-player" (id "local-player-id"); achievements "achievement_0" ..

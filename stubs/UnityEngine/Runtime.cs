@@ -110,6 +110,7 @@ namespace UnityEngine
             // UI components require a RectTransform, as their [RequireComponent] does in Unity.
             if (type.Namespace == "UnityEngine.UI" && !(go.m_transform is RectTransform)) ReplaceTransform(go);
             var c = (Component)Activator.CreateInstance(type, true);
+            InitSerialized(c, 0);
             Attach(go, c);
             if (c is MonoBehaviour mb) Awaken(mb);
             return c;
@@ -450,17 +451,41 @@ namespace UnityEngine
 
         static bool IsSystemType(Type t) => t.Namespace != null && t.Namespace.StartsWith("System", StringComparison.Ordinal);
 
-        // What Unity serializes in a script: primitives, strings, enums, engine objects and value types,
+        static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
+        static bool IsCollection(Type t) => t.IsArray || IsList(t);
+
+        // What Unity serializes in a script (no nested arrays or Lists): primitives, strings, enums, engine objects and value types,
         // [Serializable] classes and structs, and arrays and Lists of them.
         static bool Serialized(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract) return false;
-            if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && Serialized(t.GetElementType());
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serialized(t.GetGenericArguments()[0]);
+            if (t.IsArray) return t.GetArrayRank() == 1 && !IsCollection(t.GetElementType()) && Serialized(t.GetElementType());
+            if (IsList(t)) return !IsCollection(t.GetGenericArguments()[0]) && Serialized(t.GetGenericArguments()[0]);
             if (IsSystemType(t)) return false;
             if (t.IsValueType && IsEngineType(t)) return true;
             return t.IsDefined(typeof(SerializableAttribute), false);
+        }
+
+        /// <summary>As Unity's serializer does for a new script: its null serialized fields become "", an empty
+        /// array or List, or a new [Serializable] object (engine object references stay null).</summary>
+        static void InitSerialized(object o, int depth)
+        {
+            for (var t = o.GetType(); t != null && t != typeof(object) && !IsEngineType(t); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public))
+                {
+                    var ft = f.FieldType;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !Serialized(ft) || f.GetValue(o) != null) continue;
+                    if (ft == typeof(string)) f.SetValue(o, "");
+                    else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType) f.SetValue(o, Activator.CreateInstance(ft));
+                    else if (!ft.IsValueType && !typeof(Object).IsAssignableFrom(ft) && depth < 7)
+                    {
+                        var v = New(ft);
+                        InitSerialized(v, depth + 1);
+                        f.SetValue(o, v);
+                    }
+                }
         }
 
         /// <summary>Copies what Instantiate copies: every field of engine types but the [NonSerialized] bookkeeping,
@@ -494,7 +519,7 @@ namespace UnityEngine
                 for (int i = 0; i < a.Length; i++) copy.SetValue(CloneValue(a.GetValue(i), map, depth + 1), i);
                 return copy;
             }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            if (IsList(t))
             {
                 var copy = (IList)Activator.CreateInstance(t);
                 foreach (var e in (IList)v) copy.Add(CloneValue(e, map, depth + 1));

@@ -70,7 +70,7 @@ namespace UnityEngine
         }
 
         /// <summary>The stand-in's achievement ids: "achievement_0" .. "achievement_14", one per 20-stage block.</summary>
-        public const int AchievementCount = 15;
+        internal const int AchievementCount = 15;
 
         static bool s_signInWorks = true;
         static LocalUser s_user = new LocalUser();
