@@ -51,7 +51,7 @@ public class Ball : MonoBehaviour
 		// Emission comes from the owned stick's level, level 1 to 10 mapping to array slots 0 to
 		// 9; stick 0 uses the smaller table (level 3 gives 5) and other sticks the larger one
 		// (level 3 gives 22). Level 0 leaves the rate at 0.
-		if(Static.s_itemStick.Count > stickIndex)
+		if(stickIndex >= 0)
 		{
 			if(Static.s_stickIndex == 0)
 			{

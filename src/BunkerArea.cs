@@ -19,7 +19,7 @@ public class BunkerArea : MonoBehaviour
 		StageManager.nextAction += Init;
 	}
 
-	void Destroy()
+	void OnDestroy()
 	{
 		StageManager.nextAction -= Init;
 	}

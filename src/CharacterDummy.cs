@@ -39,8 +39,11 @@ public class CharacterDummy : MonoBehaviour {
         SetHeadMesh(Static.s_headIndex);
         SetStickMesh(Static.s_stickIndex);
 
-        SetBodyPos(Static.s_curCharacterPosY);
-        SetHeadPos(Static.s_curCharacterPosY, false);
+        if (Static.s_curCharacterPosY != -100)
+        {
+            SetBodyPos(Static.s_curCharacterPosY);
+            SetHeadPos(Static.s_curCharacterPosY, false);
+        }
     }
 
     /// <summary>
@@ -100,11 +103,11 @@ public class CharacterDummy : MonoBehaviour {
     public void SetHeadPos(float posY, bool isPunch) {
         if (m_head)
         {
-            Vector3 pos = m_head.transform.parent.localPosition;
-            m_head.transform.parent.localPosition = new Vector3(pos.x, m_originHeadPosY + posY, pos.z);
             // Running tweens are completed first so a repeated punch starts from the new position
             // instead of drifting.
             m_head.transform.parent.DOKill(true);
+            Vector3 pos = m_head.transform.parent.localPosition;
+            m_head.transform.parent.localPosition = new Vector3(pos.x, m_originHeadPosY + posY, pos.z);
             if (isPunch) {
                 m_head.transform.parent.DOPunchPosition(new Vector3(0, 0.2f, 0), 0.2f, 10, 1).SetDelay(0.1f);
             }

@@ -39,8 +39,11 @@ public class CharacterStageDummy : MonoBehaviour {
         SetHeadMesh(Static.s_headIndex);
         SetStickMesh(Static.s_stickIndex);
 
-        SetBodyPos(Static.s_curCharacterPosY);
-        SetHeadPos(Static.s_curCharacterPosY, false);
+        if (Static.s_curCharacterPosY != -100)
+        {
+            SetBodyPos(Static.s_curCharacterPosY);
+            SetHeadPos(Static.s_curCharacterPosY, false);
+        }
 	}
 
 	/// <summary>

@@ -137,6 +137,9 @@ public class ContinueUI : DialogUI
 
             Hide();
 
+            // Leaving the continue screen ends the run: its payout is credited.
+            Static.s_goldCount += m_goldCount;
+            Static.SaveUserData();
             StageManager.Instance.Restart();
         }
 	}
@@ -154,6 +157,8 @@ public class ContinueUI : DialogUI
 
             Hide();
 
+            Static.s_goldCount += m_goldCount;
+            Static.SaveUserData();
             StageManager.Instance.GoToMain(() =>
 			{
                 if (GameManager.Instance != null)

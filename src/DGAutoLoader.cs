@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Makes its popup content, a copy of m_prefab, as its child the first time it is activated, and
-/// keeps it: the content's own Start runs later in that frame and binds its listeners once.
+/// Makes its popup content, a copy of m_prefab, as its child each time it is activated, and drops
+/// it when deactivated: the content's own Start runs later in that frame, after the opener has set
+/// what this opening is for.
 /// </summary>
 public class DGAutoLoader : MonoBehaviour
 {
@@ -12,9 +13,11 @@ public class DGAutoLoader : MonoBehaviour
 
     void OnEnable()
     {
-        if (m_content == null)
-        {
-            m_content = DGPopup.Create<Transform>(m_prefab, transform, false);
-        }
+        m_content = DGPopup.Create<Transform>(m_prefab, transform, false);
+    }
+
+    void OnDisable()
+    {
+        Destroy(m_content.gameObject);
     }
 }

@@ -117,9 +117,8 @@ public class DGPicture : MonoBehaviour
 	#region Internal Methods *
 	private IEnumerator LoadTexture(ImageType type, string url, GameObject obj, Texture2D texture)
 	{
-		// Waits in 0.1 s steps only while more than maxLoading loads are running and this picture
-		// is already marked loading.
-		while (loadingCount > maxLoading && isLoading)
+		// Waits in 0.1 s steps while maxLoading loads are running.
+		while (loadingCount >= maxLoading)
 		{
 			yield return new WaitForSeconds(0.1f);
 		}

@@ -178,7 +178,7 @@ public class LifeTimer : MonoBehaviour {
 	}
 
 	public void OnShowAdsForCoins () {
-		StageManager.Instance.m_isPause = true;
+		if (StageManager.Instance) StageManager.Instance.m_isPause = true;
 
         if (!m_isInGame) {
             if (TitleUI.Instance && TitleUI.Instance.m_popupEmptyBall)
@@ -190,6 +190,7 @@ public class LifeTimer : MonoBehaviour {
             LogAnalyticsForButton("Get Coin 100");
 
             Static.s_goldCount += 100;
+            Static.SaveUserData();
 
             if (TitleUI.Instance != null) {
                 TitleUI.Instance.SetGoldText();
@@ -210,7 +211,7 @@ public class LifeTimer : MonoBehaviour {
         // Set before the ad so the per-second refill does not touch the texts while it plays. The
         // failure callback clears it again.
         m_isWatchingAds = true;
-        StageManager.Instance.m_isPause = true;
+        if (StageManager.Instance) StageManager.Instance.m_isPause = true;
 
         if (!m_isInGame) {
             if (TitleUI.Instance && TitleUI.Instance.m_popupEmptyBall)
@@ -234,7 +235,7 @@ public class LifeTimer : MonoBehaviour {
     }
 
 	public void OnShowAdsForFullLives () {
-		StageManager.Instance.m_isPause = true;
+		if (StageManager.Instance) StageManager.Instance.m_isPause = true;
 
         if (Static.s_lifeCount >= 20) {
             return;
@@ -292,6 +293,9 @@ public class LifeTimer : MonoBehaviour {
         LogAnalyticsForButton("Full Lives By Coin");
 
         if (Static.s_goldCount >= needCoin) {
+            Static.s_goldCount -= needCoin;
+            if (TitleUI.Instance != null)
+                TitleUI.Instance.SetGoldText();
             OnFullLives(()=>{
             });
         } else {
@@ -427,13 +431,15 @@ public class LifeTimer : MonoBehaviour {
 
 	/// <summary>
 	/// The count may exceed the maximum. In that case the timestamp is set to now so nothing reads
-	/// as missing.
+	/// as missing; otherwise it moves back one period per life added, so the next recompute keeps them.
 	/// </summary>
 	public void OnFillBalls (int count) {
 		Static.s_lifeCount += count;
 
         if(Static.s_lifeCount > Static.s_maxLifeCount)
 		    Static.s_lifeTime = (int)Static.NowTime ();
+        else
+            Static.s_lifeTime -= (int)(Static.s_fillTime * 60f) * count;
 
 		Static.SaveUserData();
 	}

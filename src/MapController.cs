@@ -464,7 +464,7 @@ public class MapController : MonoBehaviour {
 
 	/// <summary>
 	/// The character rests at local z = -moveZ + 5, where characterPosZ equals 5. It runs only when
-	/// it is more than 0.05 away from that rest value on the positive side.
+	/// it is more than 0.05 away from that rest value, on either side.
 	/// </summary>
 	private void OnMoveCharacter(float moveZ, float duration, int direction) {
 		Vector3 orgScale = m_mapCharacter.localScale;
@@ -473,7 +473,7 @@ public class MapController : MonoBehaviour {
 		// -1.
 		m_mapCharacter.localScale = new Vector3 (orgScale.x, orgScale.y, Mathf.Abs(orgScale.z) * direction);
 
-		if (Mathf.Abs (characterPosZ) > 5.05f) {
+		if (Mathf.Abs (characterPosZ - 5f) > 0.05f) {
 			m_mapCharacter.GetComponent<CharacterAnimation> ().Run ();
 
 			m_mapCharacter.DOKill ();

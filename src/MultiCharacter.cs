@@ -27,8 +27,11 @@ public class MultiCharacter : MonoBehaviour
         SetHeadMesh(Static.s_headIndex);
         SetStickMesh(Static.s_stickIndex);
 
-        SetBodyPos(Static.s_curCharacterPosY);
-        SetHeadPos(Static.s_curCharacterPosY, false);
+        if (Static.s_curCharacterPosY != -100)
+        {
+            SetBodyPos(Static.s_curCharacterPosY);
+            SetHeadPos(Static.s_curCharacterPosY, false);
+        }
     }
 
     public void SetBodyMesh(int index)

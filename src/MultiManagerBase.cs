@@ -10,8 +10,9 @@ using UnityEngine.UI;
 /// MultiListener reads. The handshake: each side sends CONNECTED (a roll; the higher roll opens
 /// every round, a tie rolls again) and OPPROFILE (its PlayerData); once the rolls are settled it
 /// sends READY (character and items); when both READY are in, the match starts. A turn ends when
-/// the shooter's ball is gone (SetTimer). At zero health the game-over messages go out and the
-/// result shows; REMATCH from both sides starts a new match with the other player opening.
+/// the shooter's ball is gone (SetTimer); input waits through the opponent's turn. At zero health
+/// the game-over messages go out and the result shows; REMATCH from both sides starts a new match
+/// with the other player opening.
 /// </summary>
 public abstract class MultiManagerBase : MonoBehaviour
 {
@@ -70,7 +71,14 @@ public abstract class MultiManagerBase : MonoBehaviour
     {
         m_myRoll = Random.Range(1, 1000000);
 
-        float posY = Static.s_curCharacterPosY;
+        // The rank the title fetched on the way here (MapController.OnGoToMultiScene).
+        if (Static.s_myPvpRank > 0)
+        {
+            MultiStatic.s_myData.m_pvpRank = Static.s_myPvpRank;
+            MultiStatic.s_myData.m_pvpPercent = Static.s_myPvpPercent;
+        }
+
+        float posY = BodyPosY();
         m_player.SetCharacterHead(Static.s_headIndex, posY);
         m_player.SetCharacterBody(Static.s_bodyIndex, posY);
         m_player.SetCharacterStick(Static.s_stickIndex, StickLevel());
@@ -80,6 +88,12 @@ public abstract class MultiManagerBase : MonoBehaviour
         m_result.SetActive(false);
         m_myTurn.SetActive(false);
         m_opTurn.SetActive(false);
+    }
+
+    /// <summary>The equipped body's offset; -100 marks a body with no offset (CharacterItem).</summary>
+    static float BodyPosY()
+    {
+        return Static.s_curCharacterPosY == -100f ? 0f : Static.s_curCharacterPosY;
     }
 
     static int StickLevel()
@@ -163,7 +177,7 @@ public abstract class MultiManagerBase : MonoBehaviour
         setup.AddField("body", Static.s_bodyIndex);
         setup.AddField("stick", Static.s_stickIndex);
         setup.AddField("level", StickLevel());
-        setup.AddField("posY", Static.s_curCharacterPosY.ToString());
+        setup.AddField("posY", BodyPosY().ToString());
         for (int i = 0; i < m_items.Length; i++)
         {
             setup.AddField("item" + (i + 1), m_items[i] ? 1 : 0);
@@ -214,7 +228,6 @@ public abstract class MultiManagerBase : MonoBehaviour
         if (!m_isPlaying)
             return;
 
-        MultiStatic.s_isWaitingMessage = false;
         SetHealth(m_opPlayer, float.Parse(value["h"].str));
         if (value["w"] != null)
         {
@@ -231,7 +244,6 @@ public abstract class MultiManagerBase : MonoBehaviour
     /// <summary>The opponent's reply to this player's shot: its health after the shot.</summary>
     public void OPDAMAGED(string value)
     {
-        MultiStatic.s_isWaitingMessage = false;
         if (m_isPlaying)
         {
             SetHealth(m_opPlayer, float.Parse(value));
@@ -337,7 +349,6 @@ public abstract class MultiManagerBase : MonoBehaviour
         m_isPlaying = true;
         m_isMyRematch = false;
         m_isOpRematch = false;
-        MultiStatic.s_isWaitingMessage = false;
         m_result.SetActive(false);
 
         SetWindValue(0);
@@ -368,8 +379,10 @@ public abstract class MultiManagerBase : MonoBehaviour
         StartTurn(m_player.isFirstTurn != isFirstTurn ? m_player : m_opPlayer);
     }
 
+    /// <summary>This player's input waits (s_isWaitingMessage) from its shot until its next turn.</summary>
     void StartTurn(PlayerController next)
     {
+        MultiStatic.s_isWaitingMessage = next != m_player;
         m_player.InitTimer();
         m_opPlayer.InitTimer();
         next.StartTimer();

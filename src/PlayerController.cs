@@ -327,7 +327,7 @@ public class PlayerController : MonoBehaviour
             Init();                                                     // 초기화 
         }
 
-        // Input is blocked after a shot is sent until the network reply clears this flag.
+        // Input is blocked after a shot is sent until this player's next turn clears this flag.
         if (MultiStatic.s_isWaitingMessage)
             return;
 
@@ -1153,8 +1153,9 @@ public class PlayerController : MonoBehaviour
 
                 // On death the collider is switched off to stop repeat hits. The destroy particles
                 // expect a head particle at child 0 and a body particle at child 0 of that.
-                // isGameOver is set only after the die animation, and only if one exists.
-                if (health <= 0)
+                // isGameOver is set only after the die animation, and only if one exists. Powers
+                // such as 0.2 are inexact in float, so a near-zero remainder counts as zero.
+                if (health <= 0.0001f)
                 {
                     health = 0f;
                     SetCollider(false);
@@ -1237,7 +1238,7 @@ public class PlayerController : MonoBehaviour
             {
                 health -= c.GetComponent<MultiBall>().m_power;
 
-                if (health <= 0)
+                if (health <= 0.0001f)
                 {
                     health = 0f;
                     SetCollider(false);

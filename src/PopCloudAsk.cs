@@ -23,8 +23,8 @@ public class PopCloudAsk : MonoBehaviour
 	// Use this for initialization
 	public void Start () 
 	{
-		// Listeners are added in Start, so they bind to whichever type was set on the first
-		// activation only.
+		// Listeners are added in Start, which runs for each opening (the loader makes the content
+		// anew), after the type is set.
 		if (transform.parent.GetComponent<PopAutoLoader>().m_type == CloudType.Save) {
 			m_textDesc.text = LocalizationManager.GetTermTranslation ("golf_078");
 			m_textDesc.font = LocalizationManager.FindAsset (LocalizationManager.GetTermTranslation ("FONT")) as Font;

@@ -48,6 +48,7 @@ public class PopMainShop : MonoBehaviour
 				LifeTimer.Instance.LogAnalyticsForButton("Get Coin 100");
 			}
 			Static.s_goldCount += 100;
+			Static.SaveUserData();
 			if(TitleUI.Instance) {
 				TitleUI.Instance.SetGoldText();
 			}

@@ -48,6 +48,7 @@ public class PopPause : MonoBehaviour {
 		if(StageManager.Instance != null) {
 			StageManager.Instance.m_isPause = true;
 			gameObject.SetActive(false);
+			OnClosePause();
             // Marks the stage paused and hides the popup before leaving; the title move runs only
             // when GoToMain calls back.
             StageManager.Instance.GoToMain(()=> {
@@ -71,6 +72,7 @@ public class PopPause : MonoBehaviour {
 		if(StageManager.Instance != null) {
 			StageManager.Instance.m_isPause = true;
 			gameObject.SetActive(false);
+			OnClosePause();
 			StageManager.Instance.Restart();
 		}
 	}

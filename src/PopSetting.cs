@@ -207,7 +207,8 @@ public class PopSetting : MonoBehaviour
 			if(success) {
 				m_loadingLoad.SetActive (true);
 				CGoogleplayGameServiceManager.LoadFromCloud (delegate(string data) {
-					// Empty cloud data is ignored, but the loading indicator is then never hidden.
+					// Empty cloud data is ignored.
+					m_loadingLoad.SetActive(false);
 					if(data.CompareTo(string.Empty) != 0) {
 						JSONObject json = new JSONObject (data);
 						// Each field is applied only if present and not null, so saves lacking a
@@ -256,7 +257,6 @@ public class PopSetting : MonoBehaviour
 						Static.SaveThemeOpenData ();
 						Static.SaveUserData ();
 						Static.SaveUserItem ();
-                        m_loadingLoad.SetActive(false);
                         SceneManager.LoadScene("Main");
 					}
 				}, delegate {

@@ -60,10 +60,10 @@ public class PopSpinResult : MonoBehaviour
 		}
 		if(lifeCount > 0) {
 			int minus = m_ballCount;
-			// If balls won exceed missing lives, the timer is moved back by the excess instead; 3
-			// missing and 5 won moves it by 2 fill periods.
+			// If balls won exceed missing lives, the timer is moved back by the missing lives only;
+			// 3 missing and 5 won moves it by 3 fill periods.
 			if(lifeCount - m_ballCount < 0) {
-				minus = m_ballCount - lifeCount;
+				minus = lifeCount;
 			}
 			Static.s_lifeTime -= (int)(lifeTime * minus);
 		}

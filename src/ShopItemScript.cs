@@ -82,7 +82,7 @@ public class ShopItemScript : MonoBehaviour
 					TitleUI.Instance.SetGotchaBtn ();
 				}
 				// Cube packs also grant m_value2 lives.
-				Static.s_lifeCount += m_value2;
+				LifeTimer.Instance.OnFillBalls(m_value2);
 				Static.SaveUserData ();
 			}
 			if (GoogleAnalyticsV4.getInstance () != null) {

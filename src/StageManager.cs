@@ -961,6 +961,7 @@ public class StageManager : MonoBehaviour
                         }
 
                         ui.clearUI.SetGoldText(goldCount);
+                        Static.s_goldCount += goldCount;
 
                         ++playCount;
                         if (beforeMedalIndex > medalIndex)
@@ -1012,6 +1013,7 @@ public class StageManager : MonoBehaviour
                         }
 
                         ui.clearUI.SetGoldText(goldCount);
+                        Static.s_goldCount += goldCount;
 
                         if (beforeMedalIndex > medalIndex)
                         {
@@ -1345,6 +1347,7 @@ public class StageManager : MonoBehaviour
                         GameManager.Instance.MoveTitle();
                     }
                 });
+                return;
             }
             else
             {
@@ -1538,6 +1541,8 @@ public class StageManager : MonoBehaviour
             infiniteIndex = null;
             stageIndex = -1;
             InfiniteCount = 0;
+            m_changedLevel = 0;
+            stageLevel = StageLevel.LEVEL_1;
         }
 
         m_isClickedAds = false;

@@ -146,6 +146,7 @@ public class Tween : MonoBehaviour
 	public void TweenStart ()
 	{
 		isUpdate = true;
+		lastRealTime = Time.realtimeSinceStartup;
 	}
 
 	public void TweenPause ()
@@ -161,6 +162,7 @@ public class Tween : MonoBehaviour
 			}
 			percentage = 0f;
 			runningTime = 0f;
+			lastRealTime = Time.realtimeSinceStartup;
 			Apply (percentage);
 			isUpdate = true;
 			isComplete = false;

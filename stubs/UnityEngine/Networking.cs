@@ -28,12 +28,15 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Fetches the URL on a background task. A request takes one frame: from the next frame on, isDone
-    /// waits for the task (at most the client's 15 s timeout), so results do not hang on how fast frames run.</summary>
+    /// <summary>Fetches the URL on a background task. A request that answers within 2 s takes one frame: from the
+    /// next frame on, isDone waits for the task, so results do not hang on how fast frames run. Beyond that, frames
+    /// are held back to real time while it runs (as a device's would pass), so a caller's timeout can run out.</summary>
     public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
         readonly int m_startFrame = Engine.s_frame;
+        readonly float m_startTime = Time.realtimeSinceStartup;
+        readonly System.Diagnostics.Stopwatch m_clock = System.Diagnostics.Stopwatch.StartNew();
         readonly CancellationTokenSource m_cancel = new CancellationTokenSource();
         readonly Task m_task;
         byte[] m_bytes;
@@ -80,7 +83,8 @@ namespace UnityEngine
         {
             get
             {
-                if (!m_task.IsCompleted && Engine.s_frame > m_startFrame) m_task.Wait();
+                if (!m_task.IsCompleted && Engine.s_frame > m_startFrame)
+                    m_task.Wait(TimeSpan.FromSeconds(Math.Max(0, 2 + Time.realtimeSinceStartup - m_startTime - m_clock.Elapsed.TotalSeconds)));
                 return m_task.IsCompleted;
             }
         }
