@@ -37,7 +37,7 @@ public static class StageScene
         Engine.RegisterResource("Sounds/background/infinite", new AudioClip());
     }
 
-    /// <summary>HoleManager on the ground, a "Tee", a "StageNumber", a "Hole" trigger, a bunker, a real-time tween.</summary>
+    /// <summary>HoleManager on the ground, a "Tee", a "StageNumber", a "Hole" trigger, a bunker, a real-time tween, flags along a rail.</summary>
     static Object BuildStage()
     {
         GameObject root = new GameObject("Stage");
@@ -54,6 +54,12 @@ public static class StageScene
         sign.isRealTime = true;
         sign.time = 10;
         sign.endColor = Color.black;
+        BezierSpline rail = Child("Rail", root.transform).AddComponent<BezierSpline>();
+        rail.points = new[] { Vector3.zero, new Vector3(1, 1, 0), new Vector3(2, 1, 0), new Vector3(3, 0, 0) };
+        SplineDecorator flags = rail.gameObject.AddComponent<SplineDecorator>();
+        flags.spline = rail;
+        flags.frequency = 3;
+        flags.items = new[] { Child("Flag", root.transform).transform };
         return root;
     }
 

@@ -139,6 +139,10 @@ public class StageTests : GameTest
         StageScene.WaitReady();
         Engine.RunSeconds(3);
         Assert.InRange(Object.FindObjectOfType<ColorChanger>().GetComponent<Image>().color.r, 0.4f, 0.6f);
+        Transform rail = Object.FindObjectOfType<SplineDecorator>().transform;
+        Assert.Equal(3, rail.childCount);
+        Assert.True((rail.GetChild(1).position - new Vector3(1.5f, 0.75f, 0)).magnitude < 1e-4f);
+        Assert.True((rail.GetChild(2).position - new Vector3(3, 0, 0)).magnitude < 1e-4f);
 
         StageScene.PlayToClear();
         Ui.clearUI.NextStage();

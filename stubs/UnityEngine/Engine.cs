@@ -49,7 +49,8 @@
 // Notes for scene and resource builders: build only objects and field values there (as a scene file would);
 // AddComponent gives a script Unity's serializer defaults (null serialized strings, arrays, Lists and
 // [Serializable] objects filled in); UI components turn the object's Transform into a RectTransform; a WWW
-// request completes by the frame after it was made. Other non-Unity public members, for builders and tests:
+// request answered within 2 s completes by the frame after it was made, a slower one holds frames to real time.
+// Other non-Unity public members, for builders and tests:
 // new Material(), new AudioClip() (blank placeholders) and the Collision constructor above.
 // Non-Unity member that game code may read: Animator.IsPlaying(string stateName) is true while that state was
 // the last one played and its length has not run out (scaled time, only while the Animator is active and enabled).
