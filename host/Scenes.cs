@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -32,7 +31,8 @@ public static class Scenes
     /// <summary>Builds the title scene and returns its GameManager.</summary>
     public static GameManager BuildMain()
     {
-        // The title canvas comes first: GameManager.Awake shows the gold through TitleUI.Instance.
+        // The title canvas and the character models come first: GameManager.Awake shows the gold
+        // through TitleUI.Instance and picks the first launch's items from CharacterManager's meshes.
         TitleUI title = Make<TitleUI>("TitleUI", null);
         title.m_textGold = Make<Text>("Gold", title.transform);
         title.m_gotchaBtn = Make<CubeGotch>("Gotcha", title.transform);
@@ -40,6 +40,19 @@ public static class Scenes
         title.m_gotchaBtn.m_usage = new GameObject("Usage");
         title.m_gotchaBtn.m_usageCount = Make<Text>("UsageCount", title.transform);
         title.m_btnShop = Make<Button>("Shop", title.transform);
+
+        CharacterManager characters = Make<CharacterManager>("CharacterManager", null);
+        characters.m_modelCount = ModelCount;
+        characters.m_path = "Character/";
+        characters.m_stickName = "Stick";
+        characters.m_headName = "Head";
+        characters.m_bodyName = "Body";
+        characters.m_indexingName = "{0:00}";
+        for (int i = 0; i < ModelCount; i++)
+        {
+            characters.m_headImages.Add(Sprite.Create(new Texture2D(1, 1, TextureFormat.RGBA32, false), new Rect(0, 0, 1, 1), Vector2.zero, 100f));
+            characters.m_bodiesPosY.Add(-100f);
+        }
 
         GameObject manager = new GameObject("GameManager");
         GameManager game = manager.AddComponent<GameManager>();
@@ -66,25 +79,6 @@ public static class Scenes
         bonusPanel.transform.SetParent(game.m_popDailyBonus.transform);
         bonusPanel.AddComponent<Animator>();
         bonusPanel.AddComponent<PopDailyBonus>();
-
-        CharacterManager characters = Make<CharacterManager>("CharacterManager", null);
-        characters.m_modelCount = ModelCount;
-        characters.m_path = "Character/";
-        characters.m_stickName = "Stick";
-        characters.m_headName = "Head";
-        characters.m_bodyName = "Body";
-        characters.m_indexingName = "{0:00}";
-        characters.m_bodyPartsName = new List<string>();
-        characters.m_headImages = new List<Sprite>();
-        characters.m_sticks = new List<Mesh>();
-        characters.m_heads = new List<Mesh>();
-        characters.m_bodies = new List<Mesh>();
-        characters.m_bodiesPosY = new List<float>();
-        for (int i = 0; i < ModelCount; i++)
-        {
-            characters.m_headImages.Add(Sprite.Create(new Texture2D(1, 1, TextureFormat.RGBA32, false), new Rect(0, 0, 1, 1), Vector2.zero, 100f));
-            characters.m_bodiesPosY.Add(-100f);
-        }
 
         LifeTimer lives = Make<LifeTimer>("LifeTimer", null);
         lives.m_timerText = Make<Text>("Timer", lives.transform);
