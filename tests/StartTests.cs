@@ -67,7 +67,6 @@ public class StartTests : GameTest
     [Theory]
     [InlineData(10, 3, false, 3)]   // within 24 hours nothing opens and nothing is saved
     [InlineData(50, 3, true, 1)]    // after 48 hours the streak starts again at day 1
-    [InlineData(30, 6, true, 0)]    // day 7 is paid and the count wraps
     public void TheBonusFollowsTheTimeSinceTheLastClaim(long hoursAgo, int count, bool opens, int savedCount)
     {
         SaveLastClaim(hoursAgo, count);
@@ -82,6 +81,7 @@ public class StartTests : GameTest
         SaveLastClaim(30, 6);
         StartGame();
         Assert.True(BonusAnimator.IsPlaying("POP_Daily (7)"));
+        Assert.Equal(0, SavedCount);
 
         NewProcess();
         StartGame();

@@ -27,14 +27,6 @@ namespace Facebook.Unity
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get; private set; }
 
-		/// <summary>Forgets the session and every posted score.</summary>
-		public static void Reset()
-		{
-			IsInitialized = false;
-			IsLoggedIn = false;
-			s_scores.Clear();
-		}
-
 		public static void Init(InitDelegate onInitComplete)
 		{
 			IsInitialized = true;

@@ -20,12 +20,6 @@ namespace GoogleMobileAds.Api
 			m_adUnitId = adUnitId;
 		}
 
-		public static void Reset()
-		{
-			NoFill = false;
-			ShownCount = 0;
-		}
-
 		public void LoadAd(AdRequest request)
 		{
 			m_isLoaded = !NoFill && !string.IsNullOrEmpty(m_adUnitId);

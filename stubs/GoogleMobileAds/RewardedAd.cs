@@ -23,12 +23,6 @@ namespace GoogleMobileAds.Api
 			m_adUnitId = adUnitId;
 		}
 
-		public static void Reset()
-		{
-			NoFill = false;
-			ShownCount = 0;
-		}
-
 		public void LoadAd(AdRequest request)
 		{
 			if (NoFill || string.IsNullOrEmpty(m_adUnitId))

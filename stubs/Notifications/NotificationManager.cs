@@ -24,13 +24,6 @@ namespace Assets.SimpleAndroidNotifications
 		public static readonly List<int> Cancelled = new List<int>();
 		public static int CancelAllCount;
 
-		public static void Reset()
-		{
-			Scheduled.Clear();
-			Cancelled.Clear();
-			CancelAllCount = 0;
-		}
-
 		public static int SendWithAppIcon(int id, TimeSpan delay, string title, string message, Color smallIconColor, Enum smallIcon)
 		{
 			Scheduled.RemoveAll(n => n.id == id);

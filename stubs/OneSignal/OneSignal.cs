@@ -32,14 +32,6 @@ public class OneSignal
 	/// <summary>Callbacks waiting for ids; with no push service they are never called.</summary>
 	public static readonly List<IdsAvailableCallback> IdsAvailableCallbacks = new List<IdsAvailableCallback>();
 
-	public static void Reset()
-	{
-		Initialized = null;
-		Subscription = null;
-		RegisteredForPush = false;
-		IdsAvailableCallbacks.Clear();
-	}
-
 	public static UnityBuilder StartInit(string appID, string googleProjectNumber)
 	{
 		return new UnityBuilder { appID = appID, googleProjectNumber = googleProjectNumber };
