@@ -47,8 +47,7 @@ public class AdMobScript : DGSingleton<AdMobScript>
 		Debug.Log("Rewarded video failed to load: " + args.Message);
 		Action onNoAd = m_onNoAd;
 		Clear();
-		if (onNoAd != null)
-			onNoAd();
+		onNoAd();
 	}
 
 	private void HandleUserEarnedReward(object sender, EventArgs args)

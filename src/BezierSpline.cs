@@ -3,18 +3,12 @@ using Belmerel;
 
 /// <summary>
 /// A chain of cubic Bézier curves: points holds 3n+1 control points, each curve sharing its end point
-/// with the next; modes holds the BezierControlPointMode of each joint. A looped spline's last point
-/// is its first. t runs from 0 to 1 over the whole chain.
+/// with the next. A looped spline's last point is its first. t runs from 0 to 1 over the whole chain.
 /// </summary>
 public class BezierSpline : MonoBehaviour
 {
 	public Vector3[] points;
-	public BezierControlPointMode[] modes;
-	public bool loop;
-
-	public bool Loop {
-		get { return loop; }
-	}
+	public bool Loop;
 
 	private int CurveCount {
 		get { return (points.Length - 1) / 3; }
@@ -26,15 +20,10 @@ public class BezierSpline : MonoBehaviour
 		return transform.TransformPoint(Bezier.GetPoint(points[i], points[i + 1], points[i + 2], points[i + 3], t));
 	}
 
-	private Vector3 GetVelocity(float t)
-	{
-		int i = ToCurve(ref t);
-		return transform.TransformPoint(Bezier.GetFirstDerivative(points[i], points[i + 1], points[i + 2], points[i + 3], t)) - transform.position;
-	}
-
 	public Vector3 GetDirection(float t)
 	{
-		return GetVelocity(t).normalized;
+		int i = ToCurve(ref t);
+		return (transform.TransformPoint(Bezier.GetFirstDerivative(points[i], points[i + 1], points[i + 2], points[i + 3], t)) - transform.position).normalized;
 	}
 
 	/// <summary>

@@ -14,14 +14,9 @@ public static class CGoogleplayGameServiceManager
 	{
 		SavedGameClient.CommitUpdate(SaveName, Encoding.UTF8.GetBytes(data), delegate(SavedGameRequestStatus status) {
 			if (status == SavedGameRequestStatus.Success)
-			{
-				if (onSuccess != null)
-					onSuccess();
-			}
-			else if (onFail != null)
-			{
+				onSuccess();
+			else
 				onFail();
-			}
 		});
 	}
 
@@ -30,14 +25,9 @@ public static class CGoogleplayGameServiceManager
 	{
 		SavedGameClient.ReadBinaryData(SaveName, delegate(SavedGameRequestStatus status, byte[] data) {
 			if (status == SavedGameRequestStatus.Success)
-			{
-				if (onSuccess != null)
-					onSuccess(data == null ? string.Empty : Encoding.UTF8.GetString(data));
-			}
-			else if (onFail != null)
-			{
+				onSuccess(Encoding.UTF8.GetString(data));
+			else
 				onFail();
-			}
 		});
 	}
 }

@@ -18,14 +18,6 @@ public class Driller : MonoBehaviour
         Instance = this;
     }
 
-    void OnDestroy()
-    {
-        if (Instance == this)
-        {
-            Instance = null;
-        }
-    }
-
     public void OnClickDriller()
     {
         if (m_goldBox.activeSelf)

@@ -19,7 +19,7 @@ public static class FBManager
 		Init(delegate {
 			if (FB.IsLoggedIn)
 				Api("/me", HttpMethod.GET, null, onLoggedIn, onNotLoggedIn);
-			else if (onNotLoggedIn != null)
+			else
 				onNotLoggedIn();
 		});
 	}
@@ -30,7 +30,7 @@ public static class FBManager
 			FB.LogInWithReadPermissions(s_readPermissions, delegate(ILoginResult result) {
 				if (FB.IsLoggedIn && string.IsNullOrEmpty(result.Error) && !result.Cancelled)
 					Api("/me", HttpMethod.GET, null, onSuccess, onFail);
-				else if (onFail != null)
+				else
 					onFail();
 			});
 		});

@@ -14,16 +14,14 @@ public class GameCenterController : DGSingleton<GameCenterController>
 	{
 		if (Social.localUser.authenticated)
 		{
-			if (callback != null)
-				callback(true);
+			callback(true);
 			return;
 		}
 
 		Social.localUser.Authenticate(delegate(bool success) {
 			PlayerPrefs.SetInt("IsCanceledLoginGameCenter", success ? 0 : 1);
 			PlayerPrefs.Save();
-			if (callback != null)
-				callback(success);
+			callback(success);
 		});
 	}
 
@@ -46,8 +44,7 @@ public class GameCenterController : DGSingleton<GameCenterController>
 	{
 		if (!Social.localUser.authenticated)
 		{
-			if (onFail != null)
-				onFail();
+			onFail();
 			return;
 		}
 
@@ -57,8 +54,7 @@ public class GameCenterController : DGSingleton<GameCenterController>
 				return;
 			if (scores == null)
 			{
-				if (onFail != null)
-					onFail();
+				onFail();
 				return;
 			}
 
@@ -79,8 +75,7 @@ public class GameCenterController : DGSingleton<GameCenterController>
 					SetRankRow(ui.m_myRank, score, sorted.Count);
 			}
 
-			if (onDone != null)
-				onDone();
+			onDone();
 		});
 	}
 

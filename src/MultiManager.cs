@@ -18,14 +18,6 @@ public class MultiManager : MultiManagerBase
         Instance = this;
     }
 
-    void OnDestroy()
-    {
-        if (Instance == this)
-        {
-            Instance = null;
-        }
-    }
-
     protected override void Send(byte[] data)
     {
         Multiplay.Instance.OnSendMessageToAll(true, data);

@@ -33,7 +33,6 @@ public abstract class MultiManagerBase : MonoBehaviour
     public bool[] m_items = new bool[3];
 
     bool[] m_opItems = new bool[3];
-    PlayerData m_opData;
     int m_windValue;
     int m_myRoll;
     int m_opRoll;
@@ -67,7 +66,7 @@ public abstract class MultiManagerBase : MonoBehaviour
         Send(MakeMessage(type, value, otherValue));
     }
 
-    protected virtual void Start()
+    void Start()
     {
         m_myRoll = Random.Range(1, 1000000);
 
@@ -125,18 +124,8 @@ public abstract class MultiManagerBase : MonoBehaviour
             return;
         }
 
-        PlayerData me = MultiStatic.s_myData;
-        JSONObject profile = new JSONObject(JSONObject.Type.OBJECT);
-        profile.AddField("id", me.m_id);
-        profile.AddField("flag", me.m_flag);
-        profile.AddField("head", me.m_headIndex);
-        profile.AddField("win", me.m_win);
-        profile.AddField("lose", me.m_lose);
-        profile.AddField("rank", me.m_pvpRank);
-        profile.AddField("percent", me.m_pvpPercent);
-
         Send("CONNECTED", m_myRoll.ToString());
-        Send("OPPROFILE", string.Empty, profile);
+        Send("OPPROFILE", string.Empty, MultiStatic.ToJson(MultiStatic.s_myData));
     }
 
     public void OnLeftRoom()
@@ -208,15 +197,7 @@ public abstract class MultiManagerBase : MonoBehaviour
     /// <summary>The opponent's PlayerData: name, flag, head and PvP grade.</summary>
     public void OPPROFILE(JSONObject otherValue, string value)
     {
-        m_opData = new PlayerData();
-        m_opData.m_id = otherValue["id"].str;
-        m_opData.m_flag = otherValue["flag"].str;
-        m_opData.m_headIndex = (int)otherValue["head"].n;
-        m_opData.m_win = (int)otherValue["win"].n;
-        m_opData.m_lose = (int)otherValue["lose"].n;
-        m_opData.m_pvpRank = (int)otherValue["rank"].n;
-        m_opData.m_pvpPercent = (int)otherValue["percent"].n;
-        ShowProfile(m_opPlayer, m_opGrade, m_opData);
+        ShowProfile(m_opPlayer, m_opGrade, MultiStatic.FromJson(otherValue));
     }
 
     /// <summary>

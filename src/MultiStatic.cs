@@ -13,30 +13,43 @@ public static class MultiStatic {
 	/// PlayerData.Init when there is none.
 	/// </summary>
 	public static void LoadUserData() {
-		s_myData = new PlayerData();
-		s_myData.Init();
 		string data = PlayerPrefs.GetString("MultiUserData", string.Empty);
 		if (data.Length > 0) {
-			JSONObject json = new JSONObject(data);
-			s_myData.m_id = json["id"].str;
-			s_myData.m_flag = json["flag"].str;
-			s_myData.m_win = (int)json["win"].n;
-			s_myData.m_lose = (int)json["lose"].n;
-			s_myData.m_pvpRank = (int)json["rank"].n;
-			s_myData.m_pvpPercent = (int)json["percent"].n;
+			s_myData = FromJson(new JSONObject(data));
+		} else {
+			s_myData = new PlayerData();
+			s_myData.Init();
 		}
 		s_myData.m_headIndex = Static.s_headIndex;
 	}
 
 	public static void SaveUserData() {
-		JSONObject json = new JSONObject(JSONObject.Type.OBJECT);
-		json.AddField("id", s_myData.m_id);
-		json.AddField("flag", s_myData.m_flag);
-		json.AddField("win", s_myData.m_win);
-		json.AddField("lose", s_myData.m_lose);
-		json.AddField("rank", s_myData.m_pvpRank);
-		json.AddField("percent", s_myData.m_pvpPercent);
-		PlayerPrefs.SetString("MultiUserData", json.Print(false));
+		PlayerPrefs.SetString("MultiUserData", ToJson(s_myData).Print(false));
 		PlayerPrefs.Save();
+	}
+
+	/// <summary>A profile as saved here and as sent to the opponent (OPPROFILE).</summary>
+	public static JSONObject ToJson(PlayerData data) {
+		JSONObject json = new JSONObject(JSONObject.Type.OBJECT);
+		json.AddField("id", data.m_id);
+		json.AddField("flag", data.m_flag);
+		json.AddField("head", data.m_headIndex);
+		json.AddField("win", data.m_win);
+		json.AddField("lose", data.m_lose);
+		json.AddField("rank", data.m_pvpRank);
+		json.AddField("percent", data.m_pvpPercent);
+		return json;
+	}
+
+	public static PlayerData FromJson(JSONObject json) {
+		PlayerData data = new PlayerData();
+		data.m_id = json["id"].str;
+		data.m_flag = json["flag"].str;
+		data.m_headIndex = (int)json["head"].n;
+		data.m_win = (int)json["win"].n;
+		data.m_lose = (int)json["lose"].n;
+		data.m_pvpRank = (int)json["rank"].n;
+		data.m_pvpPercent = (int)json["percent"].n;
+		return data;
 	}
 }

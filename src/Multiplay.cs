@@ -15,14 +15,6 @@ public class Multiplay : MonoBehaviour
         Instance = this;
     }
 
-    void OnDestroy()
-    {
-        if (Instance == this)
-        {
-            Instance = null;
-        }
-    }
-
     void Start()
     {
         RealTimeRoom.CreateQuickGame(1, 1, 0, new MultiListener());

@@ -13,14 +13,6 @@ public class NearByManager : MultiManagerBase
         Instance = this;
     }
 
-    void OnDestroy()
-    {
-        if (Instance == this)
-        {
-            Instance = null;
-        }
-    }
-
     protected override void Send(byte[] data)
     {
         NearByPlay.Instance.OnSendMessageToAll(true, data);

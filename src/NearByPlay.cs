@@ -19,16 +19,12 @@ public class NearByPlay : MonoBehaviour
 
     void OnDestroy()
     {
-        if (Instance == this)
-        {
-            Instance = null;
-            NearbyPeer.EndSession();
-        }
+        NearbyPeer.EndSession();
     }
 
     void Start()
     {
-        NearbyPeer.StartSession(OnConnected, OnDisconnected, OnMessage);
+        NearbyPeer.StartSession(OnConnected, OnMessage);
     }
 
     public void OnSendMessageToAll(bool reliable, byte[] data)
@@ -59,12 +55,6 @@ public class NearByPlay : MonoBehaviour
     {
         if (NearByManager.Instance != null)
             NearByManager.Instance.RoomConnected(success);
-    }
-
-    void OnDisconnected()
-    {
-        if (NearByManager.Instance != null)
-            NearByManager.Instance.ParticipantLeft();
     }
 
     void OnMessage(short msgType, NetworkReader reader)

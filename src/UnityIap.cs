@@ -4,8 +4,8 @@ using UnityEngine.Purchasing;
 
 /// <summary>
 /// In-app purchases of the shop's gold and cube packs. A paid purchase hands its Google Play
-/// receipt to the caller as {"productId", "signature", "json": {"orderId", "productId", ...}};
-/// anything else calls the failure callback.
+/// receipt to the caller as {"productId", "json": {"orderId", "productId"}}; anything else calls
+/// the failure callback.
 /// </summary>
 public class UnityIap : DGSingleton<UnityIap>
 {
@@ -29,12 +29,10 @@ public class UnityIap : DGSingleton<UnityIap>
 	{
 		Product product = GetProduct(id);
 		m_store.InitiatePurchase(product, delegate(Product purchased) {
-			if (onSuccess != null)
-				onSuccess(ReadReceipt(purchased));
+			onSuccess(ReadReceipt(purchased));
 		}, delegate(Product failed, PurchaseFailureReason reason) {
 			Debug.Log(string.Format("Purchase of {0} failed: {1}", id, reason));
-			if (onFail != null)
-				onFail();
+			onFail();
 		});
 	}
 
@@ -48,7 +46,6 @@ public class UnityIap : DGSingleton<UnityIap>
 		JSONObject payload = new JSONObject(receipt["Payload"].str);
 		JSONObject result = new JSONObject(JSONObject.Type.OBJECT);
 		result.AddField("productId", product.id);
-		result.AddField("signature", payload["signature"].str);
 		result.AddField("json", new JSONObject(payload["json"].str));
 		return result;
 	}

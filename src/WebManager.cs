@@ -16,8 +16,7 @@ public class WebManager : DGSingleton<WebManager>
 		string server = Environment.GetEnvironmentVariable(ServerUrlSetting);
 		if (string.IsNullOrEmpty(server))
 		{
-			if (onFail != null)
-				onFail();
+			onFail();
 			return;
 		}
 
@@ -25,12 +24,8 @@ public class WebManager : DGSingleton<WebManager>
 		DGWWW.Instance.GET(url, delegate(WWW www) {
 			JSONObject json = www != null ? new JSONObject(www.text) : null;
 			if (json == null || json["rank"] == null || json["percent"] == null)
-			{
-				if (onFail != null)
-					onFail();
-				return;
-			}
-			if (onSuccess != null)
+				onFail();
+			else
 				onSuccess((int)json["rank"].n, (int)json["percent"].n);
 		});
 	}

@@ -107,6 +107,8 @@ public static class StageScene
         sling.rigidBody.gameObject.AddComponent<BoxCollider>();
         sling.rigidBody.gameObject.AddComponent<AudioSource>();
         sling.rigidBody.gameObject.AddComponent<Ball>().rigidBody = sling.rigidBody;
+        sling.shotAnimation = Make<Animator>("Character").gameObject.AddComponent<ShotAnimation>();
+        sling.shotAnimation.slingShot = sling;
 
         StageUI ui = new StageUI();
         ui.goldText = Make<Text>("Gold");
@@ -196,7 +198,7 @@ public static class StageScene
         Engine.Frames(2);
     }
 
-    /// <summary>Presses and drags 100 px right, 40 up; Release shoots.</summary>
+    /// <summary>Presses and drags 100 px right, 40 up; Release swings and shoots at the impact.</summary>
     public static void Aim()
     {
         Engine.SetMouse(new Vector3(600, 300, 0), true);
@@ -208,7 +210,7 @@ public static class StageScene
     public static void Release()
     {
         Engine.SetMouse(Input.mousePosition, false);
-        Engine.Frame();
+        Engine.RunUntil(() => !Ball.isKinematic);
     }
 
     public static Rigidbody Ball => Object.FindObjectOfType<Ball>().rigidBody;

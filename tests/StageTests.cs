@@ -106,6 +106,7 @@ public class StageTests : GameTest
         StageScene.Aim();
         StageScene.Release();
         Rigidbody ball = StageScene.Ball;
+        Engine.RunUntil(() => Camera.main.WorldToViewportPoint(ball.transform.position).y > 0);   // in view again after the swing
         Engine.SendMessage(ball.gameObject, "OnCollisionStay", new Collision(Object.FindObjectOfType<HoleManager>().GetComponent<Collider>(), ball.transform.position));
         ball.velocity = Vector3.zero;
         Engine.Frame();

@@ -19,15 +19,7 @@ namespace DG.Tweening
 			});
 		}
 
-		static Tweener To(UnityEngine.Object target, Func<Vector2> get, Action<Vector2> set, Vector2 endValue, float duration)
-		{
-			return new Tweener(target, duration, relative => {
-				Vector2 start = get();
-				Vector2 change = relative ? endValue : endValue - start;
-				return x => set(start + change * x);
-			});
-		}
-
+		// Also for Vector2 values (sizeDelta, anchoredPosition), through their conversion to Vector3.
 		static Tweener To(UnityEngine.Object target, Func<Vector3> get, Action<Vector3> set, Vector3 endValue, float duration)
 		{
 			return new Tweener(target, duration, relative => {
@@ -93,18 +85,18 @@ namespace DG.Tweening
 			return punch * (wave * (1f - x));
 		}
 
-		public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+		public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato, float elasticity)
 		{
 			return Wobble(target, () => target.localPosition, v => target.localPosition = v, duration, x => Punch(punch, duration, vibrato, elasticity, x));
 		}
 
-		public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+		public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato, float elasticity = 1f)
 		{
 			return Wobble(target, () => target.localScale, v => target.localScale = v, duration, x => Punch(punch, duration, vibrato, elasticity, x));
 		}
 
 		// Shake: a random offset within strength on each axis, fading to nothing at the end.
-		public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f)
+		public static Tweener DOShakePosition(this Transform target, float duration, float strength)
 		{
 			return Wobble(target, () => target.localPosition, v => target.localPosition = v, duration, x => {
 				float size = strength * (1f - x);
@@ -152,20 +144,17 @@ namespace DG.Tweening
 		}
 
 		// Kills every tween on this target; with complete, each first jumps to its end and calls
-		// OnComplete. Returns how many were killed.
-		public static int DOKill(this Component target, bool complete = false)
+		// OnComplete.
+		public static void DOKill(this Component target, bool complete = false)
 		{
-			int count = 0;
 			foreach (Tween tween in TweenRunner.Tweens.ToArray()) {
 				if (tween.m_active && ReferenceEquals(tween.m_target, target)) {
 					if (complete) {
 						tween.Complete();
 					}
 					tween.m_active = false;
-					count++;
 				}
 			}
-			return count;
 		}
 	}
 
@@ -183,7 +172,7 @@ namespace DG.Tweening
 			return t;
 		}
 
-		public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween
+		public static T SetRelative<T>(this T t, bool isRelative) where T : Tween
 		{
 			t.m_relative = isRelative;
 			return t;

@@ -9,7 +9,7 @@ namespace DG.Tweening
 	public delegate void TweenCallback();
 	public delegate void DOSetter<in T>(T pNewValue);
 
-	public enum LoopType { Restart, Yoyo, Incremental }
+	public enum LoopType { Restart, Incremental }
 	public enum RotateMode { Fast }
 
 	public abstract class Tween
@@ -74,9 +74,6 @@ namespace DG.Tweening
 		// Jumps to the end value and calls OnComplete (DOKill(true)).
 		internal void Complete()
 		{
-			if (!m_active) {
-				return;
-			}
 			if (!m_started) {
 				m_started = true;
 				Begin();
@@ -114,9 +111,6 @@ namespace DG.Tweening
 		protected override void Apply(int loop, double pos)
 		{
 			float p = m_duration > 0 ? (float)Math.Min(pos / m_duration, 1.0) : 1f;
-			if (m_loopType == LoopType.Yoyo && loop % 2 == 1) {
-				p = 1f - p;
-			}
 			float x = Easing.Evaluate(m_ease, p);
 			if (m_loopType == LoopType.Incremental) {
 				x += loop;

@@ -1,7 +1,6 @@
 // Stand-in for the Facebook SDK (Facebook.Unity.FB): signs in one local user and answers the Graph calls the game makes from what this program posted; there are no friends beyond that user.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;
 
@@ -19,10 +18,9 @@ namespace Facebook.Unity
 	public static class FB
 	{
 		public const string LocalUserId = "100000000000001";
-		public const string LocalUserName = "Local Player";
 
-		/// <summary>Scores posted to "/me/scores", by user id.</summary>
-		private static readonly Dictionary<string, long> s_scores = new Dictionary<string, long>();
+		/// <summary>The score posted to "/me/scores", null before one.</summary>
+		private static long? s_score;
 
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get; private set; }
@@ -30,8 +28,7 @@ namespace Facebook.Unity
 		public static void Init(InitDelegate onInitComplete)
 		{
 			IsInitialized = true;
-			if (onInitComplete != null)
-				onInitComplete();
+			onInitComplete();
 		}
 
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
@@ -46,8 +43,7 @@ namespace Facebook.Unity
 				IsLoggedIn = true;
 				result = new FBResult { RawResult = new JsonObject { ["user_id"] = LocalUserId }.ToJsonString() };
 			}
-			if (callback != null)
-				callback(result);
+			callback(result);
 		}
 
 		public static void LogOut()
@@ -57,9 +53,7 @@ namespace Facebook.Unity
 
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, IDictionary<string, string> formData = null)
 		{
-			FBResult result = Graph(query, method, formData);
-			if (callback != null)
-				callback(result);
+			callback(Graph(query, method, formData));
 		}
 
 		private static FBResult Graph(string query, HttpMethod method, IDictionary<string, string> formData)
@@ -80,23 +74,19 @@ namespace Facebook.Unity
 			}
 
 			if (path == "me" && method == HttpMethod.GET)
-				return new FBResult { RawResult = User(LocalUserId).ToJsonString() };
+				return new FBResult { RawResult = Me().ToJsonString() };
 
 			if (path == "me/scores" && method == HttpMethod.POST)
 			{
-				string score;
-				long value;
-				if (formData == null || !formData.TryGetValue("score", out score) || !long.TryParse(score, out value))
-					return new FBResult { Error = "(#100) The parameter score is required" };
-				s_scores[LocalUserId] = value;
+				s_score = long.Parse(formData["score"]);
 				return new FBResult { RawResult = new JsonObject { ["success"] = true }.ToJsonString() };
 			}
 
 			if (path == "app/scores" && method == HttpMethod.GET)
 			{
 				JsonArray data = new JsonArray();
-				foreach (KeyValuePair<string, long> entry in s_scores.OrderByDescending(e => e.Value))
-					data.Add(new JsonObject { ["score"] = entry.Value, ["user"] = User(entry.Key) });
+				if (s_score != null)
+					data.Add(new JsonObject { ["score"] = s_score.Value, ["user"] = Me() });
 				return new FBResult { RawResult = new JsonObject { ["data"] = data }.ToJsonString() };
 			}
 
@@ -104,20 +94,15 @@ namespace Facebook.Unity
 			{
 				if (path != LocalUserId + "/picture")
 					return new FBResult { Error = "(#803) Some of the aliases you requested do not exist: " + path.Split('/')[0] };
-				int width, height;
-				if (!args.ContainsKey("width") || !int.TryParse(args["width"], out width))
-					width = 50;
-				if (!args.ContainsKey("height") || !int.TryParse(args["height"], out height))
-					height = 50;
-				return new FBResult { RawResult = string.Empty, Texture = new Texture2D(width, height, TextureFormat.ARGB32, false) };
+				return new FBResult { RawResult = string.Empty, Texture = new Texture2D(int.Parse(args["width"]), int.Parse(args["height"]), TextureFormat.ARGB32, false) };
 			}
 
 			return new FBResult { Error = string.Format("Unsupported {0} request: {1}", method, query) };
 		}
 
-		private static JsonObject User(string id)
+		private static JsonObject Me()
 		{
-			return new JsonObject { ["id"] = id, ["name"] = id == LocalUserId ? LocalUserName : id };
+			return new JsonObject { ["id"] = LocalUserId, ["name"] = "Local Player" };
 		}
 
 		public static class Canvas
@@ -125,8 +110,7 @@ namespace Facebook.Unity
 			/// <summary>No payment provider here: every payment answers not paid.</summary>
 			public static void Pay(string product, string action, int quantity, FacebookDelegate<IPayResult> callback)
 			{
-				if (callback != null)
-					callback(new FBResult { Error = "Payment not completed", Cancelled = true });
+				callback(new FBResult { Error = "Payment not completed", Cancelled = true });
 			}
 		}
 	}

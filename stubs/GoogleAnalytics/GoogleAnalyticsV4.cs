@@ -27,22 +27,14 @@ public class GoogleAnalyticsV4
 	}
 }
 
-/// <summary>Stand-in for the plugin's item hit: holds the values a caller sets.</summary>
+/// <summary>Stand-in for the plugin's item hit: takes the values a caller sets; with no analytics nothing reads them.</summary>
 public class ItemHitBuilder
 {
-	public string transactionID;
-	public string name;
-	public string SKU;
-	public string category;
-	public double price;
-	public long quantity;
-	public string currencyCode;
-
-	public ItemHitBuilder SetTransactionID(string value) { transactionID = value; return this; }
-	public ItemHitBuilder SetName(string value) { name = value; return this; }
-	public ItemHitBuilder SetSKU(string value) { SKU = value; return this; }
-	public ItemHitBuilder SetCategory(string value) { category = value; return this; }
-	public ItemHitBuilder SetPrice(double value) { price = value; return this; }
-	public ItemHitBuilder SetQuantity(long value) { quantity = value; return this; }
-	public ItemHitBuilder SetCurrencyCode(string value) { currencyCode = value; return this; }
+	public ItemHitBuilder SetTransactionID(string value) { return this; }
+	public ItemHitBuilder SetName(string value) { return this; }
+	public ItemHitBuilder SetSKU(string value) { return this; }
+	public ItemHitBuilder SetCategory(string value) { return this; }
+	public ItemHitBuilder SetPrice(double value) { return this; }
+	public ItemHitBuilder SetQuantity(long value) { return this; }
+	public ItemHitBuilder SetCurrencyCode(string value) { return this; }
 }

@@ -7,8 +7,6 @@ namespace GoogleMobileAds.Api
 	{
 		/// <summary>Test switch: while true, every load fails with "No fill".</summary>
 		public static bool NoFill;
-		/// <summary>How many rewarded videos were shown to their end.</summary>
-		public static int ShownCount;
 
 		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
@@ -34,18 +32,12 @@ namespace GoogleMobileAds.Api
 			OnAdLoaded?.Invoke(this, EventArgs.Empty);
 		}
 
-		public bool IsLoaded()
-		{
-			return m_isLoaded;
-		}
-
 		public void Show()
 		{
 			if (!m_isLoaded)
 				return;
 			// A rewarded ad is shown once.
 			m_isLoaded = false;
-			ShownCount++;
 			OnUserEarnedReward?.Invoke(this, EventArgs.Empty);
 			OnAdClosed?.Invoke(this, EventArgs.Empty);
 		}

@@ -10,7 +10,6 @@ namespace GooglePlayGames.BasicApi
 {
 	public enum CommonStatusCodes
 	{
-		Success = 0
 	}
 
 	public class PlayerStats

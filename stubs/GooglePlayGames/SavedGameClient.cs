@@ -14,7 +14,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
 	public static class SavedGameClient
 	{
-		public static string PathOf(string filename)
+		static string PathOf(string filename)
 		{
 			return Path.Combine(Application.persistentDataPath, "SavedGames", filename);
 		}

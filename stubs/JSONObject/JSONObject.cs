@@ -121,7 +121,7 @@ public class JSONObject
 	}
 
 	/// <summary>The JSON text; strings are escaped so the text parses back to an equal tree.</summary>
-	public string Print(bool pretty = false)
+	public string Print(bool pretty)
 	{
 		JsonWriterOptions options = new JsonWriterOptions { Indented = pretty, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 		using (MemoryStream stream = new MemoryStream()) {

@@ -6,7 +6,7 @@ using UnityEngine.Networking;
 namespace Nearby
 {
     /// <summary>
-    /// The game starts a session with its three handlers, sends UNET messages and ends the session.
+    /// The game starts a session with its handlers, sends UNET messages and ends the session.
     /// A message goes over the link as its serialized bytes. The other device is played by a test:
     /// Connect is the link coming up, Deliver a message from the other device, Sent/Read what this
     /// side sent.
@@ -14,34 +14,30 @@ namespace Nearby
     public static class NearbyPeer
     {
         static Action<bool> s_onConnected;
-        static Action s_onDisconnected;
         static Action<short, NetworkReader> s_onMessage;
-
-        public static bool IsConnected { get; private set; }
+        static bool s_connected;
 
         /// <summary>Every message this side sent in the session: its type and serialized bytes.</summary>
         public static readonly List<KeyValuePair<short, byte[]>> Sent = new List<KeyValuePair<short, byte[]>>();
 
-        public static void StartSession(Action<bool> onConnected, Action onDisconnected, Action<short, NetworkReader> onMessage)
+        public static void StartSession(Action<bool> onConnected, Action<short, NetworkReader> onMessage)
         {
             s_onConnected = onConnected;
-            s_onDisconnected = onDisconnected;
             s_onMessage = onMessage;
-            IsConnected = false;
+            s_connected = false;
             Sent.Clear();
         }
 
         public static void EndSession()
         {
             s_onConnected = null;
-            s_onDisconnected = null;
             s_onMessage = null;
-            IsConnected = false;
+            s_connected = false;
         }
 
         public static void Send(short msgType, MessageBase msg)
         {
-            if (IsConnected)
+            if (s_connected)
             {
                 Sent.Add(new KeyValuePair<short, byte[]>(msgType, Serialize(msg)));
             }
@@ -50,20 +46,10 @@ namespace Nearby
         /// <summary>The link to the other device came up (or failed to).</summary>
         public static void Connect(bool success)
         {
-            IsConnected = success;
+            s_connected = success;
             if (s_onConnected != null)
             {
                 s_onConnected(success);
-            }
-        }
-
-        /// <summary>The other device went away.</summary>
-        public static void Disconnect()
-        {
-            IsConnected = false;
-            if (s_onDisconnected != null)
-            {
-                s_onDisconnected();
             }
         }
 

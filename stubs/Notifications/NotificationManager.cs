@@ -1,4 +1,4 @@
-// Stand-in for Simple Android Notifications' NotificationManager: no OS notifications here, so it keeps the scheduled and cancelled notifications for a test to read.
+// Stand-in for Simple Android Notifications' NotificationManager: no OS notifications here, so it keeps the ids and fire times of the scheduled notifications and the cancelled ids for a test to read.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,11 +9,6 @@ namespace Assets.SimpleAndroidNotifications
 	{
 		public int id;
 		public DateTime fireTime;
-		public string title;
-		public string message;
-		public Color smallIconColor;
-		/// <summary>A NotificationIcon (declared in src, which this assembly cannot name).</summary>
-		public Enum smallIcon;
 	}
 
 	public static class NotificationManager
@@ -24,19 +19,11 @@ namespace Assets.SimpleAndroidNotifications
 		public static readonly List<int> Cancelled = new List<int>();
 		public static int CancelAllCount;
 
-		public static int SendWithAppIcon(int id, TimeSpan delay, string title, string message, Color smallIconColor, Enum smallIcon)
+		/// <summary>smallIcon is a NotificationIcon (declared in src, which this assembly cannot name).</summary>
+		public static void SendWithAppIcon(int id, TimeSpan delay, string title, string message, Color smallIconColor, Enum smallIcon)
 		{
 			Scheduled.RemoveAll(n => n.id == id);
-			Scheduled.Add(new ScheduledNotification
-			{
-				id = id,
-				fireTime = DateTime.Now + delay,
-				title = title,
-				message = message,
-				smallIconColor = smallIconColor,
-				smallIcon = smallIcon
-			});
-			return id;
+			Scheduled.Add(new ScheduledNotification { id = id, fireTime = DateTime.Now + delay });
 		}
 
 		public static void Cancel(int id)

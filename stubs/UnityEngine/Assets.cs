@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
+    public enum TextureFormat { ARGB32 = 5, RGBA32 = 4 }
 
     public class Texture : Object
     {
@@ -88,9 +88,6 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        /// <summary>Not Unity's (which takes a Shader): a blank material for the host's placeholders.</summary>
-        public Material() { }
-
         public Material(Material source)
         {
             color = source.color;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Impulse = 1 }
 
     public static class Physics
     {
@@ -21,24 +21,14 @@ namespace UnityEngine
 
         public Vector3 velocity { get => m_velocity; set => m_velocity = value; }
         public bool isKinematic { get => m_isKinematic; set => m_isKinematic = value; }
-        public float mass { get; set; } = 1f;
-        public bool useGravity { get; set; } = true;
 
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            switch (mode)
-            {
-                case ForceMode.Impulse: m_velocity += force / mass; break;
-                case ForceMode.VelocityChange: m_velocity += force; break;
-                case ForceMode.Force: m_velocity += force / mass * Time.fixedDeltaTime; break;
-                case ForceMode.Acceleration: m_velocity += force * Time.fixedDeltaTime; break;
-            }
-        }
+        /// <summary>An impulse (the only mode the game uses) on a mass of 1: the velocity changes by force.</summary>
+        public void AddForce(Vector3 force, ForceMode mode) => m_velocity += force;
 
         internal void Step(float dt)
         {
             if (m_isKinematic) return;
-            if (useGravity) m_velocity += Physics.gravity * dt;
+            m_velocity += Physics.gravity * dt;
             transform.position += m_velocity * dt;
         }
     }
@@ -147,7 +137,7 @@ namespace UnityEngine
         }
     }
 
-    public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
+    public enum LightShadows { None = 0, Hard = 1 }
 
     public class Light : Behaviour
     {
@@ -177,9 +167,8 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
-        public float nearClipPlane { get; set; } = 0.3f;
+        public bool orthographic => false;
+        public float nearClipPlane { get; } = 0.3f;
         public RenderTexture targetTexture { get; set; }
         public float aspect => (float)Screen.width / Screen.height;
 
@@ -199,7 +188,7 @@ namespace UnityEngine
         // Half extents of the view at distance z (camera space).
         void HalfExtents(float z, out float halfW, out float halfH)
         {
-            halfH = orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            halfH = z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             halfW = halfH * aspect;
         }
 
@@ -231,7 +220,7 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 pos)
         {
             var near = ScreenToWorldPoint(new Vector3(pos.x, pos.y, nearClipPlane));
-            var dir = orthographic ? transform.forward : ScreenToWorldPoint(new Vector3(pos.x, pos.y, 1f)) - transform.position;
+            var dir = ScreenToWorldPoint(new Vector3(pos.x, pos.y, 1f)) - transform.position;
             return new Ray(near, dir);
         }
     }

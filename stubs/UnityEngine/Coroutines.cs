@@ -1,13 +1,10 @@
 // Stand-in for Unity's yield instructions: Coroutine, WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction, AsyncOperation.
-using System;
 using System.Collections;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
     /// <summary>A running coroutine; yielding it waits until it has finished.</summary>
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour m_owner;
         internal IEnumerator m_routine;
@@ -23,29 +20,24 @@ namespace UnityEngine
     }
 
     /// <summary>Waits the given seconds of scaled time.</summary>
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float m_seconds;
         public WaitForSeconds(float seconds) { m_seconds = seconds; }
     }
 
     /// <summary>Waits until the end of the current frame (after LateUpdate and the frame's Destroys).</summary>
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
     /// <summary>Yielding it waits while keepWaiting is true.</summary>
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
     }
 
     /// <summary>A scene load in progress; done once the scene has been built at the end of the frame.</summary>
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal bool m_done;
-        public bool isDone => m_done;
-        public float progress => m_done ? 1f : 0f;
     }
 }

@@ -4,7 +4,7 @@
 //   void  Engine.Reset(string persistentDataPath = null)
 //           A clean engine: every object is dropped (no messages), scene and resource registrations cleared,
 //           time 0 and timeScale 1, input cleared, screen 1280x720, platform Android, internetReachability
-//           ReachableViaLocalAreaNetwork, Social signed out (sign-in works), OpenURL records, Social UI records
+//           ReachableViaLocalAreaNetwork, Social signed out, OpenURL records, Social UI records
 //           and errors cleared; PlayerPrefs reloaded from the given folder (created; null = a folder under
 //           the user's home).
 //   void  Engine.RegisterScene(string name, Action build)
@@ -21,7 +21,7 @@
 //           Both overloads name the asset after the path's last segment, as Unity names assets after their file.
 //   void  Engine.SetAnimationLength(string name, float seconds)
 //           Length of an Animator state or legacy Animation clip of that name (default 1 s).
-//   float Engine.frameTime            real seconds per frame (default 0.02); deltaTime = frameTime * timeScale.
+//   A frame is 0.02 real seconds; deltaTime = 0.02 * timeScale.
 //   void  Engine.Frame()              one frame: Destroys asked for between frames, Start of new components,
 //                                     FixedUpdate + physics steps for the frame's scaled time, Update, coroutines
 //                                     and Invokes due, animation clocks, LateUpdate, Destroys, WaitForEndOfFrame
@@ -29,13 +29,10 @@
 //   void  Engine.Frames(int n)
 //   void  Engine.RunSeconds(float seconds)      frames until that much real (unscaled) time has passed.
 //   bool  Engine.RunUntil(Func<bool> done, int maxFrames = 10000)   true once done() holds (checked before each frame).
-//   void  Engine.SetMouse(Vector3 position, bool leftButtonDown, bool rightButtonDown = false)
-//           Input.GetMouseButtonDown/Up are true for exactly the next frame after a change.
-//   void  Engine.SetScreen(int width, int height)
-//   void  Engine.SetPlatform(RuntimePlatform platform)
+//   void  Engine.SetMouse(Vector3 position, bool leftButtonDown)
+//           Input.GetMouseButtonDown/Up(0) are true for exactly the next frame after a change (no other button).
 //   void  Engine.SetReachability(NetworkReachability reachability)
 //   void  Engine.SetUIHits(params GameObject[] hits)   what EventSystem.RaycastAll returns (default nothing).
-//   void  Engine.SetSocialSignIn(bool works)   false signs the local user out and makes Authenticate fail.
 //   void  Engine.SendMessage(GameObject target, string message, object arg = null)
 //           Calls that Unity message on every enabled MonoBehaviour of the (active) object that has it, as the
 //           physics engine would deliver OnTriggerEnter(Collider), OnCollisionEnter(Collision), OnMouseDown...
@@ -43,7 +40,7 @@
 //           rigidbody are the other side's, contacts[i].point/otherCollider.
 //   void  Engine.SendApplicationPause(bool paused)   OnApplicationPause(paused) to every active object's scripts.
 //   List<string>    Engine.openedURLs     every Application.OpenURL.
-//   List<string>    Engine.socialUI       "achievements" / "leaderboard" for each Social.Show...UI call.
+//   List<string>    Engine.socialUI       "achievements" for each Social.ShowAchievementsUI call.
 //   List<Exception> Engine.errors         exceptions thrown by messages, coroutines and Invokes (Unity logs and
 //                                         goes on; so does this, and keeps them here).
 // Notes for scene and resource builders: build only objects and field values there (as a scene file would);
@@ -51,7 +48,7 @@
 // [Serializable] objects filled in); UI components turn the object's Transform into a RectTransform; a WWW
 // request answered within 2 s completes by the frame after it was made, a slower one holds frames to real time.
 // Other non-Unity public members, for builders and tests:
-// new Material(), new AudioClip() (blank placeholders) and the Collision constructor above.
+// new AudioClip() (a blank placeholder) and the Collision constructor above.
 // Non-Unity member that game code may read: Animator.IsPlaying(string stateName) is true while that state was
 // the last one played and its length has not run out (scaled time, only while the Animator is active and enabled).
 // Social stand-in: the local user "local-player" (id "local-player-id"); achievements "achievement_0" ..
@@ -64,7 +61,7 @@ namespace UnityEngine
 {
     public static partial class Engine
     {
-        public static float frameTime = 0.02f;
+        const float FrameTime = 0.02f;
         public static readonly List<string> openedURLs = new List<string>();
         public static readonly List<string> socialUI = new List<string>();
         public static readonly List<Exception> errors = new List<Exception>();
@@ -92,7 +89,6 @@ namespace UnityEngine
             s_frame = 0; s_inFrame = false; s_phase = Phase.None;
             s_scenes.Clear(); s_resourceBuilders.Clear(); s_resources.Clear(); s_animationLengths.Clear();
             s_pendingScene = null; s_pendingOp = null; s_activeScene = "";
-            frameTime = 0.02f;
             openedURLs.Clear(); socialUI.Clear(); errors.Clear();
             Time.ResetState(); Input.ResetState(); Screen.ResetState(); Physics.ResetState();
             AudioListener.volume = 1f; RenderTexture.active = null;
@@ -176,7 +172,7 @@ namespace UnityEngine
             s_inFrame = true;
             try
             {
-                Time.Advance(frameTime);
+                Time.Advance(FrameTime);
                 Input.NextFrame();
                 ProcessDestroys();
                 RunStarts();
@@ -189,13 +185,10 @@ namespace UnityEngine
                     s_phase = Phase.None;
                 }
                 RunStarts();
-                s_phase = Phase.Update;
                 Broadcast(2);
-                s_phase = Phase.Coroutines;
                 RunCoroutines(false);
                 RunInvokes();
                 TickAnimations(Time.deltaTime);
-                s_phase = Phase.Late;
                 Broadcast(3);
                 ProcessDestroys();
                 s_phase = Phase.EndOfFrame;
@@ -246,26 +239,15 @@ namespace UnityEngine
             }
         }
 
-        public static void SetMouse(Vector3 position, bool leftButtonDown, bool rightButtonDown = false)
+        public static void SetMouse(Vector3 position, bool leftButtonDown)
         {
             Input.s_mousePosition = position;
-            Input.s_requested[0] = leftButtonDown;
-            Input.s_requested[1] = rightButtonDown;
+            Input.s_requested = leftButtonDown;
         }
-
-        public static void SetScreen(int width, int height)
-        {
-            Screen.s_width = width;
-            Screen.s_height = height;
-        }
-
-        public static void SetPlatform(RuntimePlatform platform) => Application.s_platform = platform;
 
         public static void SetReachability(NetworkReachability reachability) => Application.s_reachability = reachability;
 
         public static void SetUIHits(params GameObject[] hits) => EventSystems.EventSystem.s_hits = hits ?? new GameObject[0];
-
-        public static void SetSocialSignIn(bool works) => Social.SetSignIn(works);
 
         public static void SendMessage(GameObject target, string message, object arg = null)
         {

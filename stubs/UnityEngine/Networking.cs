@@ -48,7 +48,6 @@ namespace UnityEngine
 
         WWW(string url, byte[] post)
         {
-            this.url = url;
             m_task = Task.Run(() => Fetch(url, post));
         }
 
@@ -78,7 +77,6 @@ namespace UnityEngine
             }
         }
 
-        public string url { get; }
         public bool isDone
         {
             get

@@ -45,12 +45,10 @@ namespace UnityEngine
             if (go != null) go.m_ddol = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-
         /// <summary>The first object of that type on an active GameObject of the scene (assets excluded).</summary>
-        public static Object FindObjectOfType(Type type)
+        public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (var o in Engine.FindAll(type)) return o;
+            foreach (var o in Engine.FindAll(typeof(T))) return (T)o;
             return null;
         }
 
@@ -76,7 +74,6 @@ namespace UnityEngine
         [NonSerialized] internal bool m_ddol;
         [NonSerialized] internal string m_tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
 
         internal GameObject(string name, bool withTransform)
@@ -89,7 +86,6 @@ namespace UnityEngine
         public Transform transform => m_transform;
         public GameObject gameObject => this;
         public string tag { get => m_tag; set => m_tag = value; }
-        public int layer { get; set; }
         public bool CompareTag(string tag) => m_tag == tag;
 
         public bool activeSelf => m_activeSelf;
@@ -128,13 +124,6 @@ namespace UnityEngine
             foreach (var c in m_components) if (type.IsInstanceOfType(c)) return c;
             return null;
         }
-
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            foreach (var c in m_components) if (c is T t) list.Add(t);
-            return list.ToArray();
-        }
     }
 
     public class Component : Object
@@ -146,8 +135,6 @@ namespace UnityEngine
         public string tag { get => m_go.m_tag; set => m_go.m_tag = value; }
         public bool CompareTag(string tag) => m_go.m_tag == tag;
         public T GetComponent<T>() => m_go.GetComponent<T>();
-        public Component GetComponent(Type type) => m_go.GetComponent(type);
-        public T[] GetComponents<T>() => m_go.GetComponents<T>();
     }
 
     public class Behaviour : Component
@@ -165,8 +152,6 @@ namespace UnityEngine
                 if (this is MonoBehaviour mb) Engine.RefreshComponent(mb);
             }
         }
-
-        public bool isActiveAndEnabled => m_enabled && m_go != null && m_go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -227,11 +212,7 @@ namespace UnityEngine
             set => m_localRotation = m_parent != null ? Quaternion.Inverse(m_parent.rotation) * value : value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => m_parent != null ? Vector3.Scale(m_parent.lossyScale, m_localScale) : m_localScale;
-        public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 position)
         {
@@ -255,7 +236,6 @@ namespace UnityEngine
         }
 
         public Transform parent { get => m_parent; set => SetParent(value, true); }
-        public Transform root { get { var t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
         public int childCount => m_children.Count;
         public Transform GetChild(int index) => m_children[index];
 
@@ -293,7 +273,6 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         internal Vector2 m_sizeDelta = new Vector2(100f, 100f);
-        internal Vector2 m_pivot = new Vector2(0.5f, 0.5f);
 
         internal RectTransform() { }
 
@@ -305,7 +284,7 @@ namespace UnityEngine
 
         public Vector3 anchoredPosition3D { get => m_localPosition; set => m_localPosition = value; }
         public Vector2 sizeDelta { get => m_sizeDelta; set => m_sizeDelta = value; }
-        public Vector2 pivot { get => m_pivot; set => m_pivot = value; }
+        public Vector2 pivot => new Vector2(0.5f, 0.5f);
     }
 
     [AttributeUsage(AttributeTargets.Field)]

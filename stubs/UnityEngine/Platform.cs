@@ -13,7 +13,6 @@ namespace UnityEngine
         {
             s_time = s_fixedTime = s_realtime = 0;
             s_deltaTime = s_unscaledDeltaTime = 0f;
-            s_fixedDeltaTime = 0.02f;
             s_timeScale = 1f;
         }
 
@@ -30,44 +29,42 @@ namespace UnityEngine
         public static float unscaledDeltaTime => s_unscaledDeltaTime;
         /// <summary>Scaled seconds since the start (the fixed step's time inside FixedUpdate).</summary>
         public static float time => (float)(Engine.InFixedStep ? s_fixedTime : s_time);
-        public static float fixedDeltaTime { get => s_fixedDeltaTime; set => s_fixedDeltaTime = value; }
+        public static float fixedDeltaTime => s_fixedDeltaTime;
         /// <summary>Real (unscaled) seconds since the start, as the host's frames count them.</summary>
         public static float realtimeSinceStartup => (float)s_realtime;
         public static float timeScale { get => s_timeScale; set => s_timeScale = value < 0f ? 0f : value; }
     }
 
-    public enum KeyCode { None = 0, Escape = 27, R = 114, S = 115, T = 116 }
+    public enum KeyCode { Escape = 27, R = 114, S = 115, T = 116 }
 
     public struct Touch
     {
-        public Vector2 position { get; set; }
+        public Vector2 position { get; }
     }
 
     public static class Input
     {
         internal static Vector3 s_mousePosition;
-        internal static readonly bool[] s_requested = new bool[2], s_held = new bool[2], s_down = new bool[2], s_up = new bool[2];
+        internal static bool s_requested, s_held, s_down, s_up;
 
         internal static void ResetState()
         {
             s_mousePosition = Vector3.zero;
-            for (int i = 0; i < 2; i++) s_requested[i] = s_held[i] = s_down[i] = s_up[i] = false;
+            s_requested = s_held = s_down = s_up = false;
         }
 
         internal static void NextFrame()
         {
-            for (int i = 0; i < 2; i++)
-            {
-                s_down[i] = s_requested[i] && !s_held[i];
-                s_up[i] = !s_requested[i] && s_held[i];
-                s_held[i] = s_requested[i];
-            }
+            s_down = s_requested && !s_held;
+            s_up = !s_requested && s_held;
+            s_held = s_requested;
         }
 
         public static Vector3 mousePosition => s_mousePosition;
-        public static bool GetMouseButton(int button) => button >= 0 && button < 2 && s_held[button];
-        public static bool GetMouseButtonDown(int button) => button >= 0 && button < 2 && s_down[button];
-        public static bool GetMouseButtonUp(int button) => button >= 0 && button < 2 && s_up[button];
+        /// <summary>Only the left button (0) is ever down: the host and tests set no other.</summary>
+        public static bool GetMouseButton(int button) => button == 0 && s_held;
+        public static bool GetMouseButtonDown(int button) => button == 0 && s_down;
+        public static bool GetMouseButtonUp(int button) => button == 0 && s_up;
         public static int touchCount => 0;
         public static Touch[] touches => new Touch[0];
         public static bool GetKeyDown(KeyCode key) => false;
@@ -86,7 +83,7 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, Landscape = 3, LandscapeRight = 4, AutoRotation = 5 }
+    public enum ScreenOrientation { Unknown = 0, Portrait = 1, Landscape = 3 }
 
     public static class Screen
     {
@@ -111,27 +108,19 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, WebGLPlayer = 17 }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-        Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-        Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown,
-    }
+    public enum SystemLanguage { English, French, German, Indonesian, Japanese, Korean, Spanish, Thai, ChineseSimplified, ChineseTraditional }
 
     public static class Application
     {
-        internal static RuntimePlatform s_platform = RuntimePlatform.Android;
         internal static NetworkReachability s_reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         static string s_persistentDataPath;
 
         internal static void ResetState(string persistentDataPath)
         {
-            s_platform = RuntimePlatform.Android;
             s_reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             s_persistentDataPath = persistentDataPath;
             Directory.CreateDirectory(Application.persistentDataPath);
@@ -147,7 +136,7 @@ namespace UnityEngine
             return path;
         }
 
-        public static RuntimePlatform platform => s_platform;
+        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isEditor => false;
         public static NetworkReachability internetReachability => s_reachability;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
@@ -165,7 +154,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
         public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
     }

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public static partial class Engine
     {
-        enum Phase { None, Fixed, Update, Coroutines, Late, EndOfFrame }
+        enum Phase { None, Fixed, EndOfFrame }
 
         // Live scene objects and components (DontDestroyOnLoad ones included, assets excluded), in creation order.
         static readonly List<GameObject> s_objects = new List<GameObject>();
@@ -410,7 +410,7 @@ namespace UnityEngine
             var pairs = new List<KeyValuePair<Component, Component>>();
             foreach (var g in tree)
             {
-                var n = new GameObject(g.m_name, false) { m_tag = g.m_tag, m_activeSelf = g.m_activeSelf, layer = g.layer };
+                var n = new GameObject(g.m_name, false) { m_tag = g.m_tag, m_activeSelf = g.m_activeSelf };
                 map[g] = n;
                 foreach (var c in g.m_components)
                 {

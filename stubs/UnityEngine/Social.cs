@@ -6,32 +6,25 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile
+    public interface ILocalUser
     {
         string userName { get; }
         string id { get; }
-    }
-
-    public interface ILocalUser : IUserProfile
-    {
         void Authenticate(Action<bool> callback);
         bool authenticated { get; }
     }
 
     public interface IAchievement
     {
-        string id { get; set; }
-        double percentCompleted { get; set; }
-        bool completed { get; }
+        string id { get; }
+        double percentCompleted { get; }
     }
 
     public interface IScore
     {
-        string leaderboardID { get; set; }
-        long value { get; set; }
+        long value { get; }
         string userID { get; }
         int rank { get; }
-        string formattedValue { get; }
     }
 }
 
@@ -45,11 +38,11 @@ namespace UnityEngine
             public string id => "local-player-id";
             public bool authenticated { get; set; }
 
-            /// <summary>Signs in at once, unless the test made sign-in fail (Engine.SetSocialSignIn(false)).</summary>
+            /// <summary>Signs in at once.</summary>
             public void Authenticate(Action<bool> callback)
             {
-                authenticated = s_signInWorks;
-                callback?.Invoke(authenticated);
+                authenticated = true;
+                callback?.Invoke(true);
             }
         }
 
@@ -57,38 +50,27 @@ namespace UnityEngine
         {
             public string id { get; set; }
             public double percentCompleted { get; set; }
-            public bool completed => percentCompleted >= 100.0;
         }
 
         sealed class Score : IScore
         {
-            public string leaderboardID { get; set; }
             public long value { get; set; }
             public string userID { get; set; }
             public int rank { get; set; }
-            public string formattedValue => value.ToString();
         }
 
         /// <summary>The stand-in's achievement ids: "achievement_0" .. "achievement_14", one per 20-stage block.</summary>
         internal const int AchievementCount = 15;
 
-        static bool s_signInWorks = true;
         static LocalUser s_user = new LocalUser();
         static readonly Dictionary<string, double> s_progress = new Dictionary<string, double>();
         static readonly Dictionary<string, long> s_scores = new Dictionary<string, long>();
 
         internal static void ResetState()
         {
-            s_signInWorks = true;
             s_user = new LocalUser();
             s_progress.Clear();
             s_scores.Clear();
-        }
-
-        internal static void SetSignIn(bool works)
-        {
-            s_signInWorks = works;
-            if (!works) s_user.authenticated = false;
         }
 
         public static ILocalUser localUser => s_user;
@@ -128,11 +110,10 @@ namespace UnityEngine
         {
             var list = new List<IScore>();
             if (s_user.authenticated && leaderboardID != null && s_scores.TryGetValue(leaderboardID, out var v))
-                list.Add(new Score { leaderboardID = leaderboardID, value = v, userID = s_user.id, rank = 1 });
+                list.Add(new Score { value = v, userID = s_user.id, rank = 1 });
             callback?.Invoke(list.ToArray());
         }
 
         public static void ShowAchievementsUI() => Engine.socialUI.Add("achievements");
-        public static void ShowLeaderboardUI() => Engine.socialUI.Add("leaderboard");
     }
 }

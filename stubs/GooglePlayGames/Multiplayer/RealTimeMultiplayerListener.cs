@@ -1,18 +1,14 @@
-// Stand-in for Play Games' RealTimeMultiplayerListener: the callbacks a real-time room makes to the game.
+// Stand-in for Play Games' RealTimeMultiplayerListener: the callbacks the room stand-in makes to the game.
 namespace GooglePlayGames.BasicApi.Multiplayer
 {
     public interface RealTimeMultiplayerListener
     {
-        void OnRoomSetupProgress(float percent);
         void OnRoomConnected(bool success);
         void OnLeftRoom();
-        void OnParticipantLeft(Participant participant);
-        void OnPeersConnected(string[] participantIds);
-        void OnPeersDisconnected(string[] participantIds);
         void OnRealTimeMessageReceived(bool isReliable, string senderId, byte[] data);
     }
 
-    /// <summary>A player in the room (the game reads none of its members).</summary>
+    /// <summary>A player in the room, named by MultiListener's OnParticipantLeft (the game reads none of its members).</summary>
     public class Participant
     {
     }

@@ -11,25 +11,24 @@ namespace GooglePlayGames.BasicApi.Multiplayer
     /// </summary>
     public static class RealTimeRoom
     {
-        /// <summary>The listener of the open room; null when no room is open.</summary>
-        public static RealTimeMultiplayerListener Listener { get; private set; }
-
-        public static bool IsConnected { get; private set; }
+        // The listener of the open room; null when no room is open.
+        static RealTimeMultiplayerListener s_listener;
+        static bool s_connected;
 
         /// <summary>Every message this side sent in the open room, as UTF-8 text, oldest first.</summary>
         public static readonly List<string> Sent = new List<string>();
 
         public static void CreateQuickGame(uint minOpponents, uint maxOpponents, uint variant, RealTimeMultiplayerListener listener)
         {
-            Listener = listener;
-            IsConnected = false;
+            s_listener = listener;
+            s_connected = false;
             Sent.Clear();
         }
 
         /// <summary>Messages go out only while the room is connected, as in a real room.</summary>
         public static void SendMessageToAll(bool reliable, byte[] data)
         {
-            if (IsConnected)
+            if (s_connected)
             {
                 Sent.Add(Encoding.UTF8.GetString(data));
             }
@@ -37,9 +36,9 @@ namespace GooglePlayGames.BasicApi.Multiplayer
 
         public static void LeaveRoom()
         {
-            RealTimeMultiplayerListener listener = Listener;
-            Listener = null;
-            IsConnected = false;
+            RealTimeMultiplayerListener listener = s_listener;
+            s_listener = null;
+            s_connected = false;
             if (listener != null)
             {
                 listener.OnLeftRoom();
@@ -49,21 +48,14 @@ namespace GooglePlayGames.BasicApi.Multiplayer
         /// <summary>The room is set up (an opponent joined) or failed.</summary>
         public static void Connect(bool success)
         {
-            IsConnected = success;
-            Listener.OnRoomConnected(success);
+            s_connected = success;
+            s_listener.OnRoomConnected(success);
         }
 
         /// <summary>A message from the opponent, handed to the listener as the room would.</summary>
         public static void Deliver(string json)
         {
-            Listener.OnRealTimeMessageReceived(true, "opponent", Encoding.UTF8.GetBytes(json));
-        }
-
-        /// <summary>The opponent drops out of the room.</summary>
-        public static void OpponentLeaves()
-        {
-            IsConnected = false;
-            Listener.OnParticipantLeft(new Participant());
+            s_listener.OnRealTimeMessageReceived(true, "opponent", Encoding.UTF8.GetBytes(json));
         }
     }
 }
