@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Issue 12: hard stages and the theme they open; endless mode, its continue and leaderboard.</summary>
+/// <summary>Hard stages and the theme they open; endless mode, its continue and leaderboard.</summary>
 public class HardInfiniteTests : GameTest
 {
     public HardInfiniteTests() { StageScene.Register(); }
@@ -94,8 +94,8 @@ public class HardInfiniteTests : GameTest
 
     /// <summary>
     /// Five rounds climb the pools (L1, L1+L2, L2, L2+L3, L3); the run is continued with gold,
-    /// then with an ad, and restarted. Restart kept the L3 pool (StageManager.cs:1529), and the
-    /// payout was never credited.
+    /// then with an ad, and restarted: Restart starts again from the L1 pool, and the payout is
+    /// credited.
     /// </summary>
     [Fact]
     public void EndlessRoundsSetANewBestAndGoldBuysAContinue()

@@ -5,7 +5,7 @@ using I2.Loc;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 11: losing balls and failing a stage; the ball lives and their refill.</summary>
+/// <summary>Losing balls and failing a stage; the ball lives and their refill.</summary>
 public class LivesTests : GameTest
 {
     public LivesTests() { StageScene.Register(); }

@@ -3,7 +3,7 @@ using HedgehogTeam.EasyTouch;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 15: the title map with the saved progress, its drag, and Facebook on it.</summary>
+/// <summary>The title map with the saved progress, its drag, and Facebook on it.</summary>
 public class MapTests : GameTest
 {
     static MapController Map => MapController.Instance;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 16: settings, cloud save and load, pause and resume, and the popups around them.</summary>
+/// <summary>Settings, cloud save and load, pause and resume, and the popups around them.</summary>
 public class SettingsTests : GameTest
 {
     static PopSetting Setting => TitleMap.Setting;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 10: a normal stage, from the map's stage button to the clear screen and its buttons.</summary>
+/// <summary>A normal stage, from the map's stage button to the clear screen and its buttons.</summary>
 public class StageTests : GameTest
 {
     public StageTests() { StageScene.Register(); }
@@ -41,7 +41,7 @@ public class StageTests : GameTest
 
         Assert.True(Ui.clearUI.m_medals[2].activeSelf);
         Assert.Equal(new[] { "Stage 1", "+5" }, new[] { Ui.clearUI.m_textLevel.text, Ui.clearUI.m_textGold.text });
-        Assert.Equal(1005, Static.s_goldCount);   // the reward was shown and never credited
+        Assert.Equal(1005, Static.s_goldCount);
         AssertNoErrors();
 
         NewProcess();
