@@ -58,7 +58,7 @@ public static class Scenes
         GameManager game = manager.AddComponent<GameManager>();
         game.titleScene = "Main";
         game.stageCount = 300;
-        game.s_maxBallCount = 15;
+        game.s_maxBallCount = 20;
         game.skills = new SkillInfo[0];
         game.m_stageSwitcher = Make<StageSwitch>("StageSwitch", null);
         game.m_stageSwitcher.m_textStageNum = Make<Text>("StageNum", game.m_stageSwitcher.transform);

@@ -289,6 +289,7 @@ public class GameManager : MonoBehaviour {
 	public void SelectStage ( int index )
 	{
 		selectedStage = index;
+		gameMode = 0;
 	}
 	
 	/// <summary>

@@ -405,6 +405,11 @@ public class StageManager : MonoBehaviour
                 ShuffleStage();
             }
         }
+        else if (isInfinite && stageIndex >= sortStages.Count)
+        {
+            // The pool is used up: it is shuffled again and play goes on from its first slot.
+            ShuffleStage();
+        }
 
         if (!isInfinite)
         {

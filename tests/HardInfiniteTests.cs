@@ -63,6 +63,26 @@ public class HardInfiniteTests : GameTest
         Assert.Equal(1000 + 10 * 5 + 10 * 10 + 10, Static.s_goldCount);
     }
 
+    /// <summary>A stage chosen on the map after a hard stage is a normal stage.</summary>
+    [Fact]
+    public void AStageChosenOnTheMapAfterAHardStageIsNormal()
+    {
+        StartGame();
+        GameManager.Instance.selectedHellStage = 0;
+        GameManager.Instance.PlayHard();
+        StageScene.WaitReady();
+        StageScene.PlayToClear();
+        Ui.clearUI.NextStage();
+        ToTitle();
+
+        GameManager.Instance.SelectStage(20);   // the map's stage button
+        GameManager.Instance.MoveGame();
+        Assert.Equal("21", GameManager.Instance.m_stageSwitcher.m_textStageNum.text);
+        StageScene.WaitReady();
+        Assert.Equal("21", Ui.stageSceneSwitcher.m_textStageNum.text);
+        AssertNoErrors();
+    }
+
     /// <summary>Waits until the current stage is gone: the next round's scene has loaded.</summary>
     static void NextScene()
     {
@@ -91,6 +111,20 @@ public class HardInfiniteTests : GameTest
 
     static string[] Shown(ContinueUI c) => new[] { c.m_textLevel.text, c.m_textGold.text, c.m_textContinueGold.text,
         c.m_ranksParent.childCount.ToString(), c.m_myRank.m_score.text, c.m_buttonAds.activeSelf.ToString() };
+
+    /// <summary>The last pool (ten L3 stages from round 5 on) is shuffled again once it is used up.</summary>
+    [Fact]
+    public void AnEndlessRunGoesOnPastTheLastPool()
+    {
+        StartGame();
+        GameManager.Instance.PlayInfinite();
+        StageScene.WaitReady();
+        string[] stages = Enumerable.Range(0, 14).Select(i => PlayRound()).ToArray();
+        Assert.All(stages.Skip(4), name => Assert.Equal("L3(Clone)", name));
+        Assert.Equal("L3(Clone)", Object.FindObjectOfType<HoleManager>().name);
+        Assert.Equal(14, StageManager.Instance.InfiniteCount);
+        AssertNoErrors();
+    }
 
     /// <summary>
     /// Five rounds climb the pools (L1, L1+L2, L2, L2+L3, L3); the run is continued with gold,

@@ -19,7 +19,7 @@ public class LivesTests : GameTest
         GameManager.Instance.MoveGame();
         StageScene.WaitReady();
         StageScene.LoseBall();
-        Assert.Equal(14, Static.s_lifeCount);
+        Assert.Equal(19, Static.s_lifeCount);
         Assert.Equal(4, Ui.balls.balls.Count(b => b.gameObject.activeSelf));
         Assert.Equal("4", Ui.gainGoldText.text);
         Assert.True(StageScene.Ball.isKinematic);
@@ -32,12 +32,12 @@ public class LivesTests : GameTest
         Assert.Equal("Stage 1", failed.m_textLevel.text);
         Assert.Contains(failed.m_normalDescript.text, Enumerable.Range(2, 4).Select(i => LocalizationManager.GetTermTranslation(string.Format("G_Cheers_{0:000}", i))));
         Assert.Equal(new[] { true, true, false }, new[] { failed.m_buttonReplay.activeSelf, failed.m_buttonAds.activeSelf, failed.m_buttonCost.activeSelf });
-        Assert.Equal(10, Static.s_lifeCount);
+        Assert.Equal(15, Static.s_lifeCount);
         Assert.InRange(Static.s_lifeTime - Static.NowTime(), 5 * 300 - 2, 5 * 300);
 
         failed.OnUseCoinForFullLives(100);
         Assert.Equal(900, Static.s_goldCount);
-        Assert.Equal(15, Static.s_lifeCount);
+        Assert.Equal(20, Static.s_lifeCount);
         Assert.Equal(new[] { true, false, false }, new[] { failed.m_buttonReplay.activeSelf, failed.m_buttonAds.activeSelf, failed.m_buttonCost.activeSelf });
         failed.Restart();
         StageScene.WaitReady();
@@ -60,12 +60,12 @@ public class LivesTests : GameTest
         for (int i = 0; i < 3; i++)
             lives.OnReduceLife();   // three balls lost
         Engine.RunSeconds(1.1f);
-        Assert.Equal("x12", lives.m_ballCountText.text);
+        Assert.Equal("x17", lives.m_ballCountText.text);
         Assert.Matches("0[45]:[0-5][0-9]", lives.m_timerText.text);
 
         Static.s_lifeTime -= 5 * 60;   // five minutes later
         Engine.RunSeconds(1.1f);
-        Assert.Equal("x13", lives.m_ballCountText.text);
+        Assert.Equal("x18", lives.m_ballCountText.text);
         Engine.SendApplicationPause(true);
         ScheduledNotification full = NotificationManager.Scheduled.Single(n => n.id == 2);
         Assert.InRange((full.fireTime - DateTime.Now).TotalSeconds, 2 * 300 - 3, 2 * 300 + 1);
@@ -75,10 +75,10 @@ public class LivesTests : GameTest
         else
             lives.OnUseCoinForFullLives(100);
         Engine.RunSeconds(1.1f);
-        Assert.Equal(new[] { "x15", "FULL", gold.ToString("N0") }, new[] { lives.m_ballCountText.text, lives.m_timerText.text, TitleUI.Instance.m_textGold.text });
+        Assert.Equal(new[] { "x20", "FULL", gold.ToString("N0") }, new[] { lives.m_ballCountText.text, lives.m_timerText.text, TitleUI.Instance.m_textGold.text });
         AssertNoErrors();
         NewProcess();
         StartGame();
-        Assert.Equal(new[] { 15, gold }, new[] { Static.s_lifeCount, Static.s_goldCount });
+        Assert.Equal(new[] { 20, gold }, new[] { Static.s_lifeCount, Static.s_goldCount });
     }
 }

@@ -17,9 +17,9 @@ public class ShopTests : GameTest
     }
 
     [Theory]
-    [InlineData("gold", true, 6000, 0, 8)]    // 5000 gold and no ads
-    [InlineData("gold", false, 1000, 0, 8)]   // not paid: nothing
-    [InlineData("cube", true, 1000, 10, 13)]  // 10 cubes and 5 lives
+    [InlineData("gold", true, 6000, 0, 13)]    // 5000 gold and no ads
+    [InlineData("gold", false, 1000, 0, 13)]   // not paid: nothing
+    [InlineData("cube", true, 1000, 10, 18)]  // 10 cubes and 5 lives
     public void APackIsGrantedAndSavedOnlyWhenPaid(string pack, bool pays, int gold, int cubes, int lives)
     {
         Open();

@@ -27,7 +27,7 @@ public static class StageScene
             lives.m_fullPopup = Hidden("FullPopup");
             lives.m_fullPopup.AddComponent<CanvasGroup>();
             lives.m_ballParents = lives.m_fullPopup.transform;
-            for (int i = 0; i <= 15; i++)
+            for (int i = 0; i <= 20; i++)
                 Child("Ball", lives.m_ballParents);
         });
         for (int level = 1; level <= 3; level++)
