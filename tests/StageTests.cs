@@ -49,6 +49,26 @@ public class StageTests : GameTest
         Assert.Equal(new[] { 1, 2, 1, 1005 }, new[] { Static.s_highLevel, Static.s_mapData[0].GetMedalIndex(), Static.s_mapData[0].GetPlayCount(), Static.s_goldCount });
     }
 
+    /// <summary>Share on the clear screen writes the picture and starts one send-intent with the text and the file.</summary>
+    [Fact]
+    public void SharingTheClearScreenSendsThePicture()
+    {
+        StartGame();
+        PlayStage(2);
+        Ui.clearUI.OnShare(Camera.main);
+
+        string file = Application.persistentDataPath + "/image.png";
+        Texture2D picture = new Texture2D(1, 1, TextureFormat.ARGB32, false);
+        Assert.True(picture.LoadImage(System.IO.File.ReadAllBytes(file)));
+        Assert.Equal(new[] { 1280, 720 }, new[] { picture.width, picture.height });
+        AndroidJavaObject chooser = Assert.Single(AndroidJavaObject.startedActivities);
+        AndroidJavaObject send = (AndroidJavaObject)chooser.values["android.intent.extra.INTENT"];
+        Assert.Equal(new object[] { Define._shareText, "android.intent.action.SEND", "image/*", Define._shareText, file },
+            new[] { chooser.values["android.intent.extra.TITLE"], send.values["action"], send.values["type"],
+                send.values["android.intent.extra.TEXT"], ((AndroidJavaObject)send.values["android.intent.extra.STREAM"]).values["path"] });
+        AssertNoErrors();
+    }
+
     [Fact]
     public void TheClearScreensButtons()
     {

@@ -1,6 +1,11 @@
 // Stand-in for Unity's assets (Texture2D, RenderTexture, Sprite, Mesh, Material, Font, AudioClip, AnimationClip)
 // and Resources.Load, which returns what the host registered (Engine.RegisterResource).
 using System;
+using System.Buffers.Binary;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
 
 namespace UnityEngine
 {
@@ -13,7 +18,7 @@ namespace UnityEngine
         public int height => m_height;
     }
 
-    /// <summary>No pixels: only the size. LoadImage reads it from a PNG or JPEG header.</summary>
+    /// <summary>No pixels: only the size. LoadImage reads it from a PNG or JPEG header; EncodeToPNG writes blank pixels.</summary>
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
@@ -31,6 +36,43 @@ namespace UnityEngine
         }
 
         public void ReadPixels(Rect source, int destX, int destY) { }
+
+        /// <summary>A real PNG of the texture's size, every pixel blank (transparent black).</summary>
+        public byte[] EncodeToPNG()
+        {
+            var png = new MemoryStream();
+            png.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 });
+            var header = new byte[13];
+            BinaryPrimitives.WriteInt32BigEndian(header, width);
+            BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
+            header[8] = 8;   // bits per channel
+            header[9] = 6;   // RGBA
+            Chunk(png, "IHDR", header);
+            var pixels = new MemoryStream();
+            using (var zlib = new ZLibStream(pixels, CompressionLevel.Fastest, true))
+                zlib.Write(new byte[(width * 4 + 1) * height]);   // each row: filter 0, then its pixels
+            Chunk(png, "IDAT", pixels.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        static void Chunk(Stream png, string type, byte[] data)
+        {
+            byte[] typed = Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in typed)
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++)
+                    crc = (crc >> 1) ^ (0xEDB88320u & (0u - (crc & 1)));
+            }
+            var number = new byte[4];
+            BinaryPrimitives.WriteInt32BigEndian(number, data.Length);
+            png.Write(number);
+            png.Write(typed);
+            BinaryPrimitives.WriteUInt32BigEndian(number, ~crc);
+            png.Write(number);
+        }
 
         static bool ImageSize(byte[] d, out int w, out int h)
         {
