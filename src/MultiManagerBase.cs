@@ -76,6 +76,9 @@ public abstract class MultiManagerBase : MonoBehaviour
             MultiStatic.s_myData.m_pvpRank = Static.s_myPvpRank;
             MultiStatic.s_myData.m_pvpPercent = Static.s_myPvpPercent;
         }
+        // The signed-in player's name and the device's country, which the opponent is shown.
+        MultiStatic.s_myData.m_id = Social.localUser.userName;
+        MultiStatic.s_myData.m_flag = DGSingleton<DGNative>.Instance.UserLocaleCountryCode;
 
         float posY = BodyPosY();
         m_player.SetCharacterHead(Static.s_headIndex, posY);
@@ -345,6 +348,7 @@ public abstract class MultiManagerBase : MonoBehaviour
     {
         player.isFirstTurn = isFirstTurn;
         player.InitHealth();
+        player.SetCollider(true);   // a player who lost the last match had it turned off
         player.SetItem1(items[0]);
         player.SetItem2(items[1]);
         player.SetItem3(items[2]);

@@ -437,6 +437,7 @@ public class PlayerController : MonoBehaviour
                         {
                             isBeginDrag = false;
                             CancelDrawLine();
+                            HideCancelPanel();
                             return;
                         }
 

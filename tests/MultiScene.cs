@@ -66,6 +66,7 @@ public static class MultiScene
         {
             MultiManager multi = managerObject.AddComponent<MultiManager>();
             multi.m_emoticonPanel = new GameObject("EmoticonPanel");
+            multi.m_cancelPanel = (RectTransform)Scenes.Make<Image>("CancelPanel", null).transform;
             managerObject.AddComponent<Multiplay>();
             manager = multi;
         }

@@ -85,7 +85,7 @@ public class PvpTests : GameTest
         Engine.RunSeconds(0.5f);
         MultiBall ball = BallOf(shooter);
         Assert.False(ball.GetComponent<Rigidbody>().isKinematic);
-        if (target != null)
+        if (target != null && target.m_collider.enabled)   // physics only hits an enabled collider
         {
             Engine.SendMessage(target.gameObject, "OnTriggerEnter", ball.GetComponent<Collider>());
             Engine.SendMessage(ball.gameObject, "OnTriggerEnter", target.m_collider);
@@ -119,34 +119,47 @@ public class PvpTests : GameTest
     }
 
     [Theory]
-    [InlineData(true)]
-    [InlineData(false)]   // no server: the rank fails as offline and the match goes on
-    public void AnOnlineMatchFromThePvpButtonToAWinAndARematch(bool server)
+    [InlineData("{\"rank\":7,\"percent\":0}", 7)]
+    [InlineData("<html><body>502 Bad Gateway</body></html>", 0)]   // no JSON: the rank fails, the match goes on
+    [InlineData(null, 0)]   // no server: the rank fails as offline
+    public void AnOnlineMatchFromThePvpButtonToAWinAndARematch(string answer, int rank)
     {
         MultiScene.Register(true);
         StartGame();
-        HttpListener http = server ? ServeRank("{\"rank\":7,\"percent\":0}") : null;
+        HttpListener http = answer != null ? ServeRank(answer) : null;
+        Environment.SetEnvironmentVariable("LC_ALL", "ko_KR.UTF-8");   // the device's locale
         try
         {
             MapController.Instance.OnGoToMultiScene(Scenes.Make<Button>("PvpButton", null));
             Assert.True(Engine.RunUntil(() => MultiManager.Instance != null, 1000));
+            Engine.Frames(2);
         }
         finally
         {
+            Environment.SetEnvironmentVariable("LC_ALL", null);
             Environment.SetEnvironmentVariable(WebManager.ServerUrlSetting, null);
             if (http != null) http.Close();
         }
-        Engine.Frames(2);
         // A first launch's body has no offset (-100): the character stays on its feet.
         Assert.Equal(0f, Me.character.m_body.transform.parent.localPosition.y);
         Assert.Equal(0.57f, Me.character.m_head.transform.parent.localPosition.y, 3);
 
         StartMatch(0, "\"item1\":1,\"item2\":0,\"item3\":0");
         Assert.StartsWith("{\"MessageType\":\"CONNECTED\"", Sent[0]);
-        Assert.Contains("\"rank\":" + (server ? 7 : 0), Sent[1]);
+        Assert.Contains("\"rank\":" + rank, Sent[1]);
+        Assert.Contains("\"id\":\"local-player\",\"flag\":\"KR\"", Sent[1]);   // the signed-in name, the device's country
+        Assert.Equal("local-player", Me.m_name.text);
         Assert.Contains("\"READY\"", Sent[2]);
         Assert.Equal("rival", Op.m_name.text);
         Assert.True(Manager.m_myTurn.activeSelf);
+
+        // A quick tap cancels the aim: the cancel strip stays shut and the emoticons stay.
+        Engine.SetMouse(new Vector3(640, 360, 0), true);
+        Engine.Frame();
+        Engine.SetMouse(new Vector3(640, 360, 0), false);
+        Engine.RunSeconds(1f);
+        Assert.Equal(0f, ((MultiManager)Manager).m_cancelPanel.sizeDelta.y);
+        Assert.True(((MultiManager)Manager).m_emoticonPanel.activeSelf);
 
         // This side opens: a drag aims with the preview arc, the release sends PLAY and shoots.
         Assert.Equal(Me.steps + 5, Drag());
@@ -199,6 +212,11 @@ public class PvpTests : GameTest
         Assert.False(Manager.m_result.activeSelf);
         Assert.True(Manager.m_opTurn.activeSelf);
         Assert.Equal(1f, Op.health);
+        Deliver("PLAY", Play(Op.health));
+        Fly(Op, null);
+        Assert.True(Engine.RunUntil(() => MultiStatic.s_isWaitingMessage, 600));
+        Fly(Me, Op);   // the loser of the last match can be hit again
+        Assert.Equal(1f - MultiScene.BallPower, Op.health, 5);
         AssertNoErrors();
     }
 

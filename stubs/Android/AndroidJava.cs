@@ -3,11 +3,11 @@
 // (action, type, flags, extras, a file's path); the Intent builder calls return the intent; createChooser wraps
 // the intent with its title; startActivity records the intent started in AndroidJavaObject.startedActivities,
 // where the host and tests read it; java.io.File.exists asks the file system; java.util.Locale's country is this
-// machine's region; the installed-package list is empty. Nothing is sent anywhere.
+// machine's region (from LC_ALL or LANG); the installed-package list is empty. Nothing is sent anywhere.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
@@ -96,8 +96,12 @@ namespace UnityEngine
                     result.values["path"] = ((AndroidJavaObject)args[0]).values["path"];
                     break;
                 case "getDefault":
-                    string culture = CultureInfo.CurrentCulture.Name;
-                    result.values["country"] = culture.Contains('-') ? new RegionInfo(culture).TwoLetterISORegionName : "";
+                    // The machine's POSIX locale (LC_ALL, else LANG, as "ko_KR.UTF-8"); its region follows the '_'.
+                    string locale = Environment.GetEnvironmentVariable("LC_ALL");
+                    if (string.IsNullOrEmpty(locale))
+                        locale = Environment.GetEnvironmentVariable("LANG") ?? "";
+                    Match region = Regex.Match(locale, "_([A-Z]{2})");
+                    result.values["country"] = region.Success ? region.Groups[1].Value : "";
                     break;
                 default:
                     throw new InvalidOperationException("No static method " + className + "." + methodName + " on this stand-in");

@@ -22,10 +22,15 @@ public class JSONObject
 		m_type = t;
 	}
 
+	/// <summary>Text that is not JSON gives an object with no fields: the library does not throw.</summary>
 	public JSONObject(string str)
 	{
-		using (JsonDocument doc = JsonDocument.Parse(str)) {
-			Read(doc.RootElement);
+		try {
+			using (JsonDocument doc = JsonDocument.Parse(str)) {
+				Read(doc.RootElement);
+			}
+		} catch (JsonException) {
+			m_type = Type.OBJECT;
 		}
 	}
 
