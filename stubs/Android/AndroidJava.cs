@@ -20,7 +20,7 @@ namespace UnityEngine
         /// <summary>What was put into the object: "action", "type", "flags", extras by key, "path" (non-Unity).</summary>
         public readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        /// <summary>Only java.io.File is made with an argument here: its path.</summary>
+        /// <summary>Only a java.io.File or an android.net.Uri is made with an argument here: its path.</summary>
         public AndroidJavaObject(string className, params object[] args)
         {
             this.className = className;
@@ -83,17 +83,17 @@ namespace UnityEngine
 
         public T CallStatic<T>(string methodName, params object[] args)
         {
-            var result = new AndroidJavaObject(methodName == "getDefault" ? "java.util.Locale"
-                : methodName == "fromFile" ? "android.net.Uri" : "android.content.Intent");
+            AndroidJavaObject result;
             switch (methodName)
             {
                 case "createChooser":
+                    result = new AndroidJavaObject("android.content.Intent");
                     result.values["action"] = "android.intent.action.CHOOSER";
                     result.values["android.intent.extra.INTENT"] = args[0];
                     result.values["android.intent.extra.TITLE"] = args[1];
                     break;
                 case "fromFile":
-                    result.values["path"] = ((AndroidJavaObject)args[0]).values["path"];
+                    result = new AndroidJavaObject("android.net.Uri", ((AndroidJavaObject)args[0]).values["path"]);
                     break;
                 case "getDefault":
                     // The machine's POSIX locale (LC_ALL, else LANG, as "ko_KR.UTF-8"); its region follows the '_'.
@@ -101,6 +101,7 @@ namespace UnityEngine
                     if (string.IsNullOrEmpty(locale))
                         locale = Environment.GetEnvironmentVariable("LANG") ?? "";
                     Match region = Regex.Match(locale, "_([A-Z]{2})");
+                    result = new AndroidJavaObject("java.util.Locale");
                     result.values["country"] = region.Success ? region.Groups[1].Value : "";
                     break;
                 default:
