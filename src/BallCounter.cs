@@ -42,7 +42,7 @@ public class BallCounter : MonoBehaviour
 			{
 				if (count > ballCount)
 				{
-					if (i > ballCount - 1)
+					if (i > ballCount - 1 && i < count)
 					{
 						if (!isAnimation || !isAni)
 						{
@@ -52,11 +52,7 @@ public class BallCounter : MonoBehaviour
 						{
 							balls[i].gameObject.SetActive(true);
 							balls[i].Hide();
-							// With animation only one icon is hidden or shown per call, e.g. going
-							// from 3 to 1 hides icon 1 alone.
-							break;
 						}
-						break;
 					}
 				}
 				else if (count < ballCount)
@@ -71,7 +67,6 @@ public class BallCounter : MonoBehaviour
 						{
 							balls[i].gameObject.SetActive(true);
 							balls[i].Show();
-							break;
 						}
 					}
 				}

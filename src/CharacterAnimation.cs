@@ -90,11 +90,11 @@ public class CharacterAnimation : MonoBehaviour {
         }
         isPlayAnimation = false;
 
-        // m_endAction is kept after running, so later Run or Stop calls invoke it again once they
-        // finish.
+        // m_endAction runs once: later Run or Stop clips do not invoke it again.
         if (m_endAction != null)
         {
             m_endAction();
+            m_endAction = null;
         }
     }
 }

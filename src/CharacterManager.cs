@@ -83,21 +83,16 @@ public class CharacterManager : MonoBehaviour
 
         // Body parts.
         m_bodiesParts = new List<List<Mesh>>();
-        // A model with no part meshes gets no entry at all, so indexes for later models shift
-        // down.
+        // Every model gets its entry and every part its slot, a missing mesh as an empty one, so
+        // the lists line up with the model index and with the part slots.
         for (int i = 0; i < m_modelCount; i++)
         {
             List<Mesh> meshes = new List<Mesh>();
             for (int j = 0; j < m_bodyPartsName.Count; j++) {
                 Mesh mesh = Resources.Load(string.Format(m_path + m_bodyPartsName[j] + "_" + m_indexingName, i + 1), typeof(Mesh)) as Mesh;
-                if (mesh)
-                {
-                    meshes.Add(mesh);
-                }
+                meshes.Add(mesh);
             }
-            if (meshes.Count > 0) {
-                m_bodiesParts.Add(meshes);
-            }
+            m_bodiesParts.Add(meshes);
         }
     }
 

@@ -121,6 +121,7 @@ public class DGNative : DGSingleton<DGNative>
 	{
 #if UNITY_ANDROID
 		byte[] bytes = texture.EncodeToPNG();
+		Destroy(texture);
 
 		//Save image to local storage
 		string DestinationTo = Application.persistentDataPath + "/image.png";

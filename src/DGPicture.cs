@@ -125,10 +125,13 @@ public class DGPicture : MonoBehaviour
 
 		isLoading = true;
 		loadingCount++;
-		var justFilename = Path.GetFileName(url);
+		// The cache name holds the host and the whole path, so "http://host/a/b.png" is cached as
+		// "host_a_b.png" and two pictures with the same file name in different folders differ.
+		var uri = new System.Uri(url);
+		var justFilename = (uri.Host + uri.AbsolutePath).Replace('/', '_');
 
 		var localPath = string.Format("{0}/{1}", Application.persistentDataPath, justFilename);
-		// Drops the query so "a.png?v=2" is cached as "a.png".
+		// The query is no part of the name, so "a.png?v=2" is cached as "host_a.png".
 		localPath = localPath.Split('?')[0];
 		url = url.Replace("\\", string.Empty);
 
@@ -152,8 +155,10 @@ public class DGPicture : MonoBehaviour
 		}
 		else
 		{
-			// An 8x8 result is treated as an undecodable image, so nothing is cached or shown.
-			if (www.texture.width == 8 && www.texture.height == 8)
+			// An 8x8 result is treated as an undecodable image, so nothing is cached or shown. Each
+			// read of www.texture makes a new texture, so it is read once and destroyed after.
+			Texture2D loaded = www.texture;
+			if (loaded.width == 8 && loaded.height == 8)
 			{
 				Debug.Log("unsupported file");
 			}
@@ -185,7 +190,9 @@ public class DGPicture : MonoBehaviour
 					obj.GetComponent<SpriteRenderer>().sprite = sprite;
 				}
 			}
+			Destroy(loaded);
 		}
+		www.Dispose();
 		// The indicator is destroyed, not hidden, so later loads on this object show no indicator.
 		DestroyIndicator();
 

@@ -19,8 +19,9 @@ public abstract class DGSingleton<T> : MonoBehaviour where T : DGSingleton<T> {
 	}
 
 	public virtual void Awake() {
-		// The first instance is kept across scenes, and any later duplicate destroys itself.
-		if (DGSingleton<T>._instance == null) {
+		// The first instance is kept across scenes, and any later duplicate destroys itself. An
+		// instance the getter already found in the scene is that first one.
+		if (DGSingleton<T>._instance == null || DGSingleton<T>._instance == this) {
 			DGSingleton<T>._instance = this as T;
 			DontDestroyOnLoad(gameObject);
 		} else {

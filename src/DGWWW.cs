@@ -60,6 +60,8 @@ public class DGWWW : DGSingleton<DGWWW>
         }
         else
         {
+            if (!isDisposed)
+                www.Dispose();
 			callback.Invoke(null);
         }
     }

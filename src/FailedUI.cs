@@ -183,8 +183,8 @@ public class FailedUI : DialogUI
         // the empty-ad popup.
         DGSingleton<AdMobScript>.Instance.ShowRewardVideo(delegate
         {
-            // Hides the remembered message; with an empty array nothing is indexed.
-            if (m_descFailed.Length > 0)
+            // Hides the remembered message; an index past the array indexes nothing.
+            if (m_descFailed.Length > m_originDescIndex)
             {
                 m_descFailed[m_originDescIndex].SetActive(false);
             }
@@ -236,7 +236,7 @@ public class FailedUI : DialogUI
             // Saved right after paying so the spent coins persist.
             Static.SaveUserData();
 
-            if (m_descFailed.Length > 0)
+            if (m_descFailed.Length > m_originDescIndex)
             {
                 m_descFailed[m_originDescIndex].SetActive(false);
             }

@@ -208,8 +208,8 @@ public class LifeTimer : MonoBehaviour {
 	}
 
     public void OnShowAdsForContinue () {
-        // Set before the ad so the per-second refill does not touch the texts while it plays. The
-        // failure callback clears it again.
+        // Set before the ad so the per-second refill does not touch the texts while it plays. Either
+        // callback clears it again.
         m_isWatchingAds = true;
         if (StageManager.Instance) StageManager.Instance.m_isPause = true;
 
@@ -219,6 +219,7 @@ public class LifeTimer : MonoBehaviour {
         }
 
         AdMobScript.Instance.ShowRewardVideo(()=> {
+            m_isWatchingAds = false;
             if(StageManager.Instance)
                 StageManager.Instance.AdsForInfiniteContinue();
         },()=> {
@@ -241,8 +242,8 @@ public class LifeTimer : MonoBehaviour {
             return;
         }
 
-        // Cleared either by the failure callback or at the end of AddBalls after the refill
-        // animation.
+        // Cleared by the failure callback, by an endless continue, or at the end of AddBalls after
+        // the refill animation.
         m_isWatchingAds = true;
 
         if (!m_isInGame) {
@@ -253,6 +254,7 @@ public class LifeTimer : MonoBehaviour {
         AdMobScript.Instance.ShowRewardVideo(()=> {
             if (m_isInGame) {
                 if(StageManager.Instance && StageManager.Instance.isInfinite) {
+                    m_isWatchingAds = false;
                     StageManager.Instance.AdsForInfiniteContinue();
                 } else {
                     LogAnalyticsForButton("Full Lives");

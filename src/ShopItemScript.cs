@@ -99,7 +99,7 @@ public class ShopItemScript : MonoBehaviour
 					&& product.metadata != null
 					&& result ["json"] != null
 					&& result ["json"] ["orderId"] != null
-					&& result ["productId"] != null) {
+					&& result ["json"] ["productId"] != null) {
 					GoogleAnalyticsV4.getInstance ().LogItem (new ItemHitBuilder ()
 						.SetTransactionID (result ["json"] ["orderId"].str)
 						.SetName (string.Format ("{0}{1}", type, m_value))

@@ -838,10 +838,10 @@ public class StageManager : MonoBehaviour
         // WindRateUpLevel would throw.
         int Up = (InfiniteCount / WindRateUpLevel);
 
-        // Calm-wind threshold starts at 80 of 100 and drops by 5 per Up step. Once 5 * Up exceeds
-        // 50 the reduction snaps back to 0, so Up 10 gives 30 but Up 11 gives 80 again. Example:
-        // InfiniteCount 12 with WindRateUpLevel 5 gives Up 2 and a threshold of 70.
-        if (Random < 80 - (5 * Up > 50 ? 0 : 5 * Up))
+        // Calm-wind threshold starts at 80 of 100 and drops by 5 per Up step. The reduction stops
+        // at 50, so Up 10 and later give 30. Example: InfiniteCount 12 with WindRateUpLevel 5
+        // gives Up 2 and a threshold of 70.
+        if (Random < 80 - (5 * Up > 50 ? 50 : 5 * Up))
         {
             return 0;
         }
@@ -887,9 +887,9 @@ public class StageManager : MonoBehaviour
 
     int RandomNumber(int Count)
     {
-        // Result lies in 1..Count, not 0..Count-1, and is derived from elapsed real time rather
-        // than Random. Count must be nonzero or the modulo throws.
-        return Count - ((int)(Time.realtimeSinceStartup * 10000) % Count);
+        // Result lies in 1..Count, not 0..Count-1. Each draw is a fresh random number, so two draws
+        // in the same instant differ.
+        return UnityEngine.Random.Range(1, Count + 1);
     }
 
     public void WindZero()
@@ -1289,9 +1289,8 @@ public class StageManager : MonoBehaviour
 
     public bool GoldForContinue()
     {
-        // Requires strictly more gold than the price, and each paid continue doubles the next
-        // price.
-        if (Static.s_infiniteNeedGold < Static.s_goldCount)
+        // Requires at least the price in gold, and each paid continue doubles the next price.
+        if (Static.s_infiniteNeedGold <= Static.s_goldCount)
         {
             LogAnalyticsForButton("Infinite Continue (Gold)");
             Static.s_goldCount -= Static.s_infiniteNeedGold;

@@ -110,9 +110,15 @@ public class HelperTests : GameTest
             image.gameObject.AddComponent<DGPicture>().SetPicture(ImageType.UIImage, url + "?v=2", () => done = true);
             Assert.True(Engine.RunUntil(() => done, 100));
             Assert.Equal(1, server.requests);
+
+            // Another folder's face.png is another picture: it is downloaded, not read from that cache.
+            done = false;
+            Scenes.Make<Image>("Friend", null).gameObject.AddComponent<DGPicture>().SetPicture(ImageType.UIImage, server.url + "friend/face.png", () => done = true);
+            Assert.True(Engine.RunUntil(() => done, 100));
+            Assert.Equal(2, server.requests);
         }
         Assert.Equal(1, image.sprite.texture.width);
-        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "face.png")));
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "127.0.0.1_face.png")));
 
         // With the server gone, an inactive picture waits for its OnEnable, then reads the cached file.
         SpriteRenderer sprite = Scenes.Make<SpriteRenderer>("Face2D", null);

@@ -42,6 +42,31 @@ public class LivesTests : GameTest
         failed.Restart();
         StageScene.WaitReady();
         Assert.Equal(5, StageManager.Instance.GetHitCount());
+        Ui.balls.SetBallCount(2, false);   // without animation, every icon past the count goes at once
+        Assert.Equal(2, Ui.balls.balls.Count(b => b.gameObject.activeSelf));
+        AssertNoErrors();
+    }
+
+    /// <summary>The last two lives lost: the dialog offers the ad and the gold refill, and the gold refills them.</summary>
+    [Fact]
+    public void LosingTheLastLivesOffersARefillAndGoldBuysIt()
+    {
+        StartGame();
+        Static.s_lifeCount = 2;
+        Static.s_lifeTime = (int)Static.NowTime() + 18 * 300;
+        GameManager.Instance.MoveGame();
+        StageScene.WaitReady();
+        FailedUI failed = Ui.failedUI;
+        failed.m_descFailed = new[] { failed.m_descFailed[0] };   // a dialog with one message: SetDesc(1) shows none
+        Assert.Equal(2, StageManager.Instance.GetHitCount());
+        StageScene.LoseBall();
+        StageScene.LoseBall();
+        Assert.True(failed.gameObject.activeSelf);
+        Assert.Equal(new[] { false, true, true }, new[] { failed.m_buttonReplay.activeSelf, failed.m_buttonAds.activeSelf, failed.m_buttonCost.activeSelf });
+
+        failed.OnUseCoinForFullLives(100);
+        Assert.Equal(new[] { 900, 20 }, new[] { Static.s_goldCount, Static.s_lifeCount });
+        Assert.Equal(new[] { true, false, false }, new[] { failed.m_buttonReplay.activeSelf, failed.m_buttonAds.activeSelf, failed.m_buttonCost.activeSelf });
         AssertNoErrors();
     }
 

@@ -178,8 +178,8 @@ namespace Ixrera
 		}
 
 		/// <summary>
-		/// Eases canvasGroup.alpha toward alpha by one step per frame. It ends only when the two
-		/// are exactly equal.
+		/// Eases canvasGroup.alpha toward alpha each frame; after 0.3 s the two are equal and it
+		/// ends.
 		/// </summary>
 		IEnumerator alphaFade(float alpha) {
 
@@ -190,7 +190,7 @@ namespace Ixrera
 
 				var duration = 0.3f;
 
-				float normalisedTime = Mathf.Clamp ((elapsed / duration) * Time.deltaTime, 0f, 1f);
+				float normalisedTime = Mathf.Clamp (elapsed / duration, 0f, 1f);
 
 				canvasGroup.alpha = Mathf.Lerp (canvasGroup.alpha, alpha, normalisedTime);
 
