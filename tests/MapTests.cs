@@ -81,6 +81,29 @@ public class MapTests : GameTest
         Assert.Equal(-MapZ + 5f, Map.m_mapCharacter.localPosition.z, 2);
     }
 
+    /// <summary>The warning picket's end runs once: a later run to a stage is not cut short by the idle loop.</summary>
+    [Fact]
+    public void AfterTheWarningPicketTheCharacterRunsToAStageWithoutIdling()
+    {
+        Title();
+        CharacterAnimation walker = Map.m_mapCharacter.GetComponent<CharacterAnimation>();
+        walker.animation = walker.gameObject.AddComponent<Animation>();
+        walker.runClip = new AnimationClip { name = "Run" };
+        walker.warningClip = new AnimationClip { name = "Warning" };
+        walker.idleClip = new[] { new AnimationClip { name = "Idle" } };
+        Map.OnShowWarningPicket();
+        Engine.RunSeconds(1.5f);
+        Assert.True(walker.animation.isPlaying);   // idle after the warning
+
+        Map.MoveMapToLevel(20, 3f);
+        Engine.RunSeconds(1.5f);   // the run clip is over, the character still on its way
+        Assert.False(walker.animation.isPlaying);
+        Engine.RunSeconds(2f);
+        Assert.Equal(-MapZ + 5f, Map.m_mapCharacter.localPosition.z, 2);
+        Assert.True(walker.animation.isPlaying);   // idle once there
+        AssertNoErrors();
+    }
+
     [Fact]
     public void TheFacebookLoginBonusIsGivenOnce()
     {
