@@ -131,7 +131,7 @@ public class DGPicture : MonoBehaviour
 		var justFilename = (uri.Host + uri.AbsolutePath).Replace('/', '_');
 
 		var localPath = string.Format("{0}/{1}", Application.persistentDataPath, justFilename);
-		// The query is no part of the name, so "a.png?v=2" is cached as "host_a.png".
+		// The query is not part of the name, so "a.png?v=2" is cached as "host_a.png".
 		localPath = localPath.Split('?')[0];
 		url = url.Replace("\\", string.Empty);
 

@@ -121,7 +121,8 @@ public class PlayerController : MonoBehaviour
     int m_originSteps;
 
     /// <summary>
-    /// Shot callback from ShotWithDir. Init runs it once the ball is gone and clears it, as InitHealth does.
+    /// Shot callback from ShotWithDir. Init runs it once the ball is gone and clears it, as
+    /// InitHealth does.
     /// </summary>
     int m_newHealth = -1;
 
@@ -716,7 +717,8 @@ public class PlayerController : MonoBehaviour
         if (isGameOver)                     // 게임이 종료되면 
             return;
 
-        // Runs the done callback for the shot that just finished, once, before any new state is built.
+        // Runs the done callback for the shot that just finished, once, before any new state is
+        // built.
         if (m_shotDone != null)
         {
             m_shotDone();

@@ -888,7 +888,7 @@ public class StageManager : MonoBehaviour
     int RandomNumber(int Count)
     {
         // Result lies in 1..Count, not 0..Count-1. Each draw is a fresh random number, so two draws
-        // in the same instant differ.
+        // in the same instant are independent.
         return UnityEngine.Random.Range(1, Count + 1);
     }
 
