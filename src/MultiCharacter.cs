@@ -101,10 +101,10 @@ public class MultiCharacter : MonoBehaviour
     {
         if (m_head)
         {
+            m_head.transform.parent.DOKill(true);
+
             Vector3 pos = m_head.transform.parent.localPosition;
             m_head.transform.parent.localPosition = new Vector3(pos.x, m_originHeadPosY + posY, pos.z);
-
-            m_head.transform.parent.DOKill(true);
 
             if (isPunch)
             {

@@ -183,6 +183,11 @@ public class PvpTests : GameTest
         Assert.Equal(-2f, Physics.gravity.x);
         Assert.True(MultiTopPanel.Instance.m_wind[1].activeSelf);
         Assert.True(Manager.m_myTurn.activeSelf);
+        // A height set while the head's punch runs is kept when the punch is cut short.
+        Me.character.SetHeadPos(0.1f, true);
+        Engine.RunSeconds(0.15f);
+        Me.character.SetHeadPos(0.2f, false);
+        Assert.Equal(0.77f, Me.character.m_head.transform.parent.localPosition.y, 3);
 
         Deliver("EMOTICON", "\"2\"");
         Assert.True(Op.m_emoticonBg.GetComponent<Animator>().IsPlaying("EmoticonOn"));
