@@ -40,14 +40,14 @@ public class Ball : MonoBehaviour
 
 		// The particle prefab is picked by the equipped stick: index 0 loads Par_ball_01, index 4
 		// loads Par_ball_05.
-		GameObject ball = Instantiate(Resources.Load(string.Format("Prefab/Par_Ball/Par_ball_{0:00}", Static.s_stickIndex + 1))) as GameObject;
-		ball.transform.SetParent(this.transform);
-		ball.transform.localScale = Vector3.one;
-		ball.transform.localPosition = Vector3.zero;
+		GameObject particleObject = Instantiate(Resources.Load(string.Format("Prefab/Par_Ball/Par_ball_{0:00}", Static.s_stickIndex + 1))) as GameObject;
+		particleObject.transform.SetParent(this.transform);
+		particleObject.transform.localScale = Vector3.one;
+		particleObject.transform.localPosition = Vector3.zero;
 
 		int stickIndex = Static.s_itemStick.FindIndex(x => x.m_index == Static.s_stickIndex);
 
-		particleSystem = ball.GetComponent<ParticleSystem>();
+		particleSystem = particleObject.GetComponent<ParticleSystem>();
 		// Emission comes from the owned stick's level, level 1 to 10 mapping to array slots 0 to
 		// 9; stick 0 uses the smaller table (level 3 gives 5) and other sticks the larger one
 		// (level 3 gives 22). Level 0 leaves the rate at 0.

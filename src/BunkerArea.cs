@@ -8,7 +8,7 @@ public class BunkerArea : MonoBehaviour
 {
 	public GameObject particlePrefab = null; // 벙커 파티클 (prefab)
 	public float multiplyVelocity = 0.5f; // 벙커에서의 감소 계수
-	private bool isPrefab = false;
+	private bool isParticleSpawned = false;
 	private GameObject collisiionObject = null;
 	// 벙커 파티클 생성 옵션
 	// 충돌시 한번만 파티클을 생성 하는 지 여부.
@@ -26,7 +26,7 @@ public class BunkerArea : MonoBehaviour
 
 	void Init()
 	{
-		isPrefab = false;
+		isParticleSpawned = false;
 		collisiionObject = null;
 	}
 
@@ -38,10 +38,10 @@ public class BunkerArea : MonoBehaviour
 		for (int i = 0; i < c.contacts.Length; i++) {
 			// Only the first contact point spawns dust, and only once until Init or an exit
 			// re-arms it.
-			if (!isPrefab && particlePrefab != null) {
+			if (!isParticleSpawned && particlePrefab != null) {
 				collisiionObject = c.gameObject;
 				Instantiate( particlePrefab, c.contacts[i].point, Quaternion.identity);
-				isPrefab = true;
+				isParticleSpawned = true;
 			}
 		}
 	}
@@ -66,9 +66,9 @@ public class BunkerArea : MonoBehaviour
 		// With isParticleOnce off, leaving the bunker re-arms the dust for the next landing.
 		if (!isParticleOnce)
 		{
-			if (isPrefab && c.gameObject == collisiionObject)
+			if (isParticleSpawned && c.gameObject == collisiionObject)
 			{
-				isPrefab = false;
+				isParticleSpawned = false;
 			}
 		}
 	}

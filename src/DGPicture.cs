@@ -128,9 +128,9 @@ public class DGPicture : MonoBehaviour
 		// The cache name holds the host and the whole path, so "http://host/a/b.png" is cached as
 		// "host_a_b.png" and two pictures with the same file name in different folders differ.
 		var uri = new System.Uri(url);
-		var justFilename = (uri.Host + uri.AbsolutePath).Replace('/', '_');
+		var cacheFileName = (uri.Host + uri.AbsolutePath).Replace('/', '_');
 
-		var localPath = string.Format("{0}/{1}", Application.persistentDataPath, justFilename);
+		var localPath = string.Format("{0}/{1}", Application.persistentDataPath, cacheFileName);
 		// The query is not part of the name, so "a.png?v=2" is cached as "host_a.png".
 		localPath = localPath.Split('?')[0];
 		url = url.Replace("\\", string.Empty);

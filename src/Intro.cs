@@ -51,9 +51,9 @@ public class Intro : MonoBehaviour {
                     // The cached achievement ids are cleared before reloading, so a second login
                     // does not duplicate entries.
                     Static.s_achieveIds.Clear();
-                    Social.LoadAchievements((IAchievement[] obj) => {
-                        for (int i = 0; i < obj.Length; i++) {
-                            Static.s_achieveIds.Add(obj[i].id);
+                    Social.LoadAchievements((IAchievement[] achievements) => {
+                        for (int i = 0; i < achievements.Length; i++) {
+                            Static.s_achieveIds.Add(achievements[i].id);
                         }
                     });
                 }

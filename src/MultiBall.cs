@@ -63,12 +63,12 @@ public class MultiBall : MonoBehaviour
             }
         }
 
-        GameObject obj = Instantiate(Resources.Load(string.Format("Prefab/Par_Ball/Par_ball_{0:00}", index + 1))) as GameObject;
-        obj.transform.SetParent(transform);
-        obj.transform.localScale = Vector3.one;
-        obj.transform.localPosition = Vector3.zero;
+        GameObject particleObject = Instantiate(Resources.Load(string.Format("Prefab/Par_Ball/Par_ball_{0:00}", index + 1))) as GameObject;
+        particleObject.transform.SetParent(transform);
+        particleObject.transform.localScale = Vector3.one;
+        particleObject.transform.localPosition = Vector3.zero;
 
-        particleSystem = obj.GetComponent<ParticleSystem>();
+        particleSystem = particleObject.GetComponent<ParticleSystem>();
 
         originEmissionRate = particleSystem.GetEmissionRate();
 
@@ -174,12 +174,12 @@ public class MultiBall : MonoBehaviour
 
     public void SetParticle(string prefabName)
     {
-        GameObject obj = Instantiate(Resources.Load(prefabName)) as GameObject;
-        obj.transform.SetParent(particleSystem.transform);
-        obj.transform.localScale = Vector3.one;
-        obj.transform.localPosition = Vector3.zero;
+        GameObject particleObject = Instantiate(Resources.Load(prefabName)) as GameObject;
+        particleObject.transform.SetParent(particleSystem.transform);
+        particleObject.transform.localScale = Vector3.one;
+        particleObject.transform.localPosition = Vector3.zero;
 
-        childParticleSystem = obj.GetComponent<ParticleSystem>();
+        childParticleSystem = particleObject.GetComponent<ParticleSystem>();
     }
 
     public void SetPowerParticle()
@@ -437,20 +437,20 @@ public class MultiBall : MonoBehaviour
 
     void BackSpin(bool isRight = false)
     {
-        float isLeft = 0f;
+        float power = 0f;
 
         if (isRight == true)
         {
-            isLeft = backSpinPower;
+            power = backSpinPower;
         }
         else
         {
-            isLeft = -backSpinPower;
+            power = -backSpinPower;
         }
 
         if (rigidBody != null)
         {
-            rigidBody.AddForce(Vector3.right * isLeft, ForceMode.Impulse);
+            rigidBody.AddForce(Vector3.right * power, ForceMode.Impulse);
         }
 
         isUsedSkill = true;

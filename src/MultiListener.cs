@@ -95,18 +95,18 @@ public class MultiListener : RealTimeMultiplayerListener
 
         if (msgType.CompareTo("READY") == 0)
         {
-            JSONObject spin = json["OtherValue"];
+            JSONObject setup = json["OtherValue"];
 
             if (MultiManager.Instance != null)
-                MultiManager.Instance.READY(spin, value);
+                MultiManager.Instance.READY(setup, value);
         }
 
         if (msgType.CompareTo("OPPROFILE") == 0)
         {
-            JSONObject spin = json["OtherValue"];
+            JSONObject profile = json["OtherValue"];
 
             if (MultiManager.Instance != null)
-                MultiManager.Instance.OPPROFILE(spin, value);
+                MultiManager.Instance.OPPROFILE(profile, value);
         }
 
         if (msgType.CompareTo("EMOTICON") == 0)

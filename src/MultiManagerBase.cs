@@ -51,14 +51,14 @@ public abstract class MultiManagerBase : MonoBehaviour
 
     public static byte[] MakeMessage(string type, string value, JSONObject otherValue = null)
     {
-        JSONObject obj = new JSONObject(JSONObject.Type.OBJECT);
-        obj.AddField("MessageType", type);
-        obj.AddField("Value", value);
+        JSONObject message = new JSONObject(JSONObject.Type.OBJECT);
+        message.AddField("MessageType", type);
+        message.AddField("Value", value);
         if (otherValue != null)
         {
-            obj.AddField("OtherValue", otherValue);
+            message.AddField("OtherValue", otherValue);
         }
-        return Encoding.UTF8.GetBytes(obj.Print(false));
+        return Encoding.UTF8.GetBytes(message.Print(false));
     }
 
     void Send(string type, string value, JSONObject otherValue = null)

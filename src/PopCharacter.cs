@@ -160,29 +160,29 @@ public class PopCharacter : MonoBehaviour
     {
         int total = 0;
         int index = Static.s_itemHead.FindIndex(x => x.m_index == Static.s_headIndex);
-        int goc;
+        int headLevel;
         if (index >= 0)
         {
-            goc = Static.s_itemHead[index].m_level;
-            total += goc;
-            SetBtnHead(Static.s_headIndex, goc);
+            headLevel = Static.s_itemHead[index].m_level;
+            total += headLevel;
+            SetBtnHead(Static.s_headIndex, headLevel);
         }
 
         index = Static.s_itemBody.FindIndex(x => x.m_index == Static.s_bodyIndex);
-        int tan;
+        int bodyLevel;
         if (index >= 0)
         {
-            tan = Static.s_itemBody[index].m_level;
-            total += tan;
-            SetBtnBody(Static.s_bodyIndex, tan);
+            bodyLevel = Static.s_itemBody[index].m_level;
+            total += bodyLevel;
+            SetBtnBody(Static.s_bodyIndex, bodyLevel);
         }
 
         index = Static.s_itemStick.FindIndex(x => x.m_index == Static.s_stickIndex);
         if (index >= 0)
         {
-            int osng = Static.s_itemStick[index].m_level;
-            total += osng;
-            SetBtnStick(Static.s_stickIndex, osng);
+            int stickLevel = Static.s_itemStick[index].m_level;
+            total += stickLevel;
+            SetBtnStick(Static.s_stickIndex, stickLevel);
         }
 
         m_textTotalLine.text = string.Format("+{0}", total);
@@ -330,8 +330,8 @@ public class PopCharacter : MonoBehaviour
                 Static.SaveUserItem();
 
                 float posX;
-                float posY = m_scrollHead.rectTransform().anchoredPosition.x;
-                posX = posY + m_scrollHead.GetChild(randNum).rectTransform().anchoredPosition.x - realWidth / 2f;
+                float scrollPosX = m_scrollHead.rectTransform().anchoredPosition.x;
+                posX = scrollPosX + m_scrollHead.GetChild(randNum).rectTransform().anchoredPosition.x - realWidth / 2f;
 
                 m_gotchaObj.parent.GetComponent<RectTransform>().DOAnchorPos(new Vector2(posX, -192f), 0.5f).SetEase(Ease.Linear).SetDelay(0.5f).OnComplete(()
                         =>
@@ -409,8 +409,8 @@ public class PopCharacter : MonoBehaviour
                 Static.SaveUserItem();
 
                 float posX;
-                float posY = m_scrollBody.rectTransform().anchoredPosition.x;
-                posX = posY + m_scrollBody.GetChild(randNum).rectTransform().anchoredPosition.x - realWidth / 2f;
+                float scrollPosX = m_scrollBody.rectTransform().anchoredPosition.x;
+                posX = scrollPosX + m_scrollBody.GetChild(randNum).rectTransform().anchoredPosition.x - realWidth / 2f;
 
                 m_gotchaObj.parent.GetComponent<RectTransform>().DOAnchorPos(new Vector2(posX, -192f), 0.5f).SetEase(Ease.Linear).SetDelay(0.5f).OnComplete(()
                         =>
@@ -485,8 +485,8 @@ public class PopCharacter : MonoBehaviour
                 Static.SaveUserItem();
 
                 float posX;
-                float posY = m_scrollStick.rectTransform().anchoredPosition.x;
-                posX = posY + m_scrollStick.GetChild(randNum).rectTransform().anchoredPosition.x - realWidth / 2f;
+                float scrollPosX = m_scrollStick.rectTransform().anchoredPosition.x;
+                posX = scrollPosX + m_scrollStick.GetChild(randNum).rectTransform().anchoredPosition.x - realWidth / 2f;
 
                 m_gotchaObj.parent.GetComponent<RectTransform>().DOAnchorPos(new Vector2(posX, -192f), 0.5f).SetEase(Ease.Linear).SetDelay(0.5f).OnComplete(()
                         =>

@@ -34,16 +34,15 @@ public class SkillButtonUI : MonoBehaviour
     {
         // Editor-only default: the index becomes the count of existing buttons minus one,
         // numbering buttons in the order they are added.
-        SkillButtonUI[] array = FindObjectsOfType<SkillButtonUI>();
-        if (array != null)
+        SkillButtonUI[] buttons = FindObjectsOfType<SkillButtonUI>();
+        if (buttons != null)
         {
-            skillIndex = (array.Length - 1);
+            skillIndex = (buttons.Length - 1);
         }
         else
         {
             skillIndex = 0;
         }
-        array = null;
     }
 
     //--------------------------------------------------

@@ -80,17 +80,17 @@ namespace Ixrera
 
 			// GetLanguageName reads the same setting, so the label and the language names fall in
 			// the same branch.
-			SystemLanguage temp = Application.systemLanguage;
+			SystemLanguage deviceLanguage = Application.systemLanguage;
 
 			// The Korean line reads txtName.text, so the name must already be in the Text when
 			// Awake runs.
-			if (temp == SystemLanguage.Korean) {
+			if (deviceLanguage == SystemLanguage.Korean) {
 				
 				txtFrom.text = string.Format("출신 : {0}", strFrom);
 				// Korean has a single wording for both genders.
 				txtLanguage.text = string.Format("{0}는\n<color='ORANGE'>{1}</color>를 지원합니다.", txtName.text, languages);
 
-			} else if (temp == SystemLanguage.French) {
+			} else if (deviceLanguage == SystemLanguage.French) {
 				
 				// French and Spanish share the "De" prefix but differ in the sentence below.
 				txtFrom.text = string.Format("De : {0}", strFrom);
@@ -105,7 +105,7 @@ namespace Ixrera
 
 				}
 
-			} else if (temp == SystemLanguage.German) {
+			} else if (deviceLanguage == SystemLanguage.German) {
 				
 				txtFrom.text = string.Format("Von : {0}", strFrom);
 
@@ -119,7 +119,7 @@ namespace Ixrera
 
 				}
 
-			} else if (temp == SystemLanguage.Japanese) {
+			} else if (deviceLanguage == SystemLanguage.Japanese) {
 				
 				txtFrom.text = string.Format("送信者 : {0}", strFrom);
 
@@ -133,7 +133,7 @@ namespace Ixrera
 
 				}
 
-			} else if (temp == SystemLanguage.Spanish) {
+			} else if (deviceLanguage == SystemLanguage.Spanish) {
 				
 				txtFrom.text = string.Format("De : {0}", strFrom);
 
@@ -147,7 +147,7 @@ namespace Ixrera
 
 				}
 
-			} else if (temp == SystemLanguage.ChineseSimplified) {
+			} else if (deviceLanguage == SystemLanguage.ChineseSimplified) {
 				
 				txtFrom.text = string.Format("来自 : {0}", strFrom);
 
@@ -161,7 +161,7 @@ namespace Ixrera
 
 				}
 
-			} else if (temp == SystemLanguage.ChineseTraditional) {
+			} else if (deviceLanguage == SystemLanguage.ChineseTraditional) {
 				
 				txtFrom.text = string.Format("從 : {0}", strFrom);
 
@@ -175,7 +175,7 @@ namespace Ixrera
 
 				}
 
-			} else if (temp == SystemLanguage.Indonesian) {
+			} else if (deviceLanguage == SystemLanguage.Indonesian) {
 				
 				txtFrom.text = string.Format("Dari : {0}", strFrom);
 
@@ -189,7 +189,7 @@ namespace Ixrera
 
 				}
 
-			} else if (temp == SystemLanguage.Thai) {
+			} else if (deviceLanguage == SystemLanguage.Thai) {
 				
 				txtFrom.text = string.Format("จาก : {0}", strFrom);
 
@@ -234,43 +234,43 @@ namespace Ixrera
 		/// </summary>
 		private string GetLanguageName(int code) {
 
-			SystemLanguage temp = Application.systemLanguage;
+			SystemLanguage deviceLanguage = Application.systemLanguage;
 
 			if (code == 0) {
 				
-				if (temp == SystemLanguage.Korean) {
+				if (deviceLanguage == SystemLanguage.Korean) {
 
 					return "영어";
 
-				} else if (temp == SystemLanguage.French) {
+				} else if (deviceLanguage == SystemLanguage.French) {
 
 					return "anglais";
 
-				} else if (temp == SystemLanguage.German) {
+				} else if (deviceLanguage == SystemLanguage.German) {
 
 					return "Englisch";
 
-				} else if (temp == SystemLanguage.Japanese) {
+				} else if (deviceLanguage == SystemLanguage.Japanese) {
 
 					return "英語";
 
-				} else if (temp == SystemLanguage.Spanish) {
+				} else if (deviceLanguage == SystemLanguage.Spanish) {
 
 					return "Inglés";
 
-				} else if (temp == SystemLanguage.ChineseSimplified) {
+				} else if (deviceLanguage == SystemLanguage.ChineseSimplified) {
 
 					return "英语";
 
-				} else if (temp == SystemLanguage.ChineseTraditional) {
+				} else if (deviceLanguage == SystemLanguage.ChineseTraditional) {
 
 					return "英文";
 
-				} else if (temp == SystemLanguage.Indonesian) {
+				} else if (deviceLanguage == SystemLanguage.Indonesian) {
 
 					return "Inggris";
 
-				} else if (temp == SystemLanguage.Thai) {
+				} else if (deviceLanguage == SystemLanguage.Thai) {
 
 					return "อังกฤษ";
 
@@ -282,39 +282,39 @@ namespace Ixrera
 
 			} else if (code == 1) {
 				
-				if (temp == SystemLanguage.Korean) {
+				if (deviceLanguage == SystemLanguage.Korean) {
 
 					return "따갈로그어";
 
-				} else if (temp == SystemLanguage.French) {
+				} else if (deviceLanguage == SystemLanguage.French) {
 
 					return "filipino";
 
-				} else if (temp == SystemLanguage.German) {
+				} else if (deviceLanguage == SystemLanguage.German) {
 
 					return "Filipino";
 
-				} else if (temp == SystemLanguage.Japanese) {
+				} else if (deviceLanguage == SystemLanguage.Japanese) {
 
 					return "フィリピン語";
 
-				} else if (temp == SystemLanguage.Spanish) {
+				} else if (deviceLanguage == SystemLanguage.Spanish) {
 
 					return "Filipino";
 
-				} else if (temp == SystemLanguage.ChineseSimplified) {
+				} else if (deviceLanguage == SystemLanguage.ChineseSimplified) {
 
 					return "菲律宾语";
 
-				} else if (temp == SystemLanguage.ChineseTraditional) {
+				} else if (deviceLanguage == SystemLanguage.ChineseTraditional) {
 
 					return "菲律賓文";
 
-				} else if (temp == SystemLanguage.Indonesian) {
+				} else if (deviceLanguage == SystemLanguage.Indonesian) {
 
 					return "Filipina";
 
-				} else if (temp == SystemLanguage.Thai) {
+				} else if (deviceLanguage == SystemLanguage.Thai) {
 
 					return "ฟิลิปปินส์";
 
@@ -326,39 +326,39 @@ namespace Ixrera
 
 			} else if (code == 2) {
 				
-				if (temp == SystemLanguage.Korean) {
+				if (deviceLanguage == SystemLanguage.Korean) {
 
 					return "스페인어";
 
-				} else if (temp == SystemLanguage.French) {
+				} else if (deviceLanguage == SystemLanguage.French) {
 
 					return "espagnol";
 
-				} else if (temp == SystemLanguage.German) {
+				} else if (deviceLanguage == SystemLanguage.German) {
 
 					return "Spanisch";
 
-				} else if (temp == SystemLanguage.Japanese) {
+				} else if (deviceLanguage == SystemLanguage.Japanese) {
 
 					return "スペイン語";
 
-				} else if (temp == SystemLanguage.Spanish) {
+				} else if (deviceLanguage == SystemLanguage.Spanish) {
 
 					return "Español";
 
-				} else if (temp == SystemLanguage.ChineseSimplified) {
+				} else if (deviceLanguage == SystemLanguage.ChineseSimplified) {
 
 					return "西班牙语";
 
-				} else if (temp == SystemLanguage.ChineseTraditional) {
+				} else if (deviceLanguage == SystemLanguage.ChineseTraditional) {
 
 					return "西班牙文";
 
-				} else if (temp == SystemLanguage.Indonesian) {
+				} else if (deviceLanguage == SystemLanguage.Indonesian) {
 
 					return "Spanyol";
 
-				} else if (temp == SystemLanguage.Thai) {
+				} else if (deviceLanguage == SystemLanguage.Thai) {
 
 					return "สเปน";
 
@@ -369,39 +369,39 @@ namespace Ixrera
 				}
 			} else if (code == 3) {
 				
-				if (temp == SystemLanguage.Korean) {
+				if (deviceLanguage == SystemLanguage.Korean) {
 
 					return "중국어";
 
-				} else if (temp == SystemLanguage.French) {
+				} else if (deviceLanguage == SystemLanguage.French) {
 
 					return "chinois";
 
-				} else if (temp == SystemLanguage.German) {
+				} else if (deviceLanguage == SystemLanguage.German) {
 
 					return "Chinesisch";
 
-				} else if (temp == SystemLanguage.Japanese) {
+				} else if (deviceLanguage == SystemLanguage.Japanese) {
 
 					return "中国語";
 
-				} else if (temp == SystemLanguage.Spanish) {
+				} else if (deviceLanguage == SystemLanguage.Spanish) {
 
 					return "Chino";
 
-				} else if (temp == SystemLanguage.ChineseSimplified) {
+				} else if (deviceLanguage == SystemLanguage.ChineseSimplified) {
 
 					return "中文";
 
-				} else if (temp == SystemLanguage.ChineseTraditional) {
+				} else if (deviceLanguage == SystemLanguage.ChineseTraditional) {
 
 					return "中文";
 
-				} else if (temp == SystemLanguage.Indonesian) {
+				} else if (deviceLanguage == SystemLanguage.Indonesian) {
 
 					return "Tiongkok";
 
-				} else if (temp == SystemLanguage.Thai) {
+				} else if (deviceLanguage == SystemLanguage.Thai) {
 
 					return "จีน";
 
@@ -412,39 +412,39 @@ namespace Ixrera
 				}
 			} else if (code == 4) {
 				
-				if (temp == SystemLanguage.Korean) {
+				if (deviceLanguage == SystemLanguage.Korean) {
 
 					return "말레어";
 
-				} else if (temp == SystemLanguage.French) {
+				} else if (deviceLanguage == SystemLanguage.French) {
 
 					return "malais";
 
-				} else if (temp == SystemLanguage.German) {
+				} else if (deviceLanguage == SystemLanguage.German) {
 
 					return "Malaiisch";
 
-				} else if (temp == SystemLanguage.Japanese) {
+				} else if (deviceLanguage == SystemLanguage.Japanese) {
 
 					return "マレー語";
 
-				} else if (temp == SystemLanguage.Spanish) {
+				} else if (deviceLanguage == SystemLanguage.Spanish) {
 
 					return "Malayo";
 
-				} else if (temp == SystemLanguage.ChineseSimplified) {
+				} else if (deviceLanguage == SystemLanguage.ChineseSimplified) {
 
 					return "马来语";
 
-				} else if (temp == SystemLanguage.ChineseTraditional) {
+				} else if (deviceLanguage == SystemLanguage.ChineseTraditional) {
 
 					return "馬來西亞文";
 
-				} else if (temp == SystemLanguage.Indonesian) {
+				} else if (deviceLanguage == SystemLanguage.Indonesian) {
 
 					return "Malaysia";
 
-				} else if (temp == SystemLanguage.Thai) {
+				} else if (deviceLanguage == SystemLanguage.Thai) {
 
 					return "มาเลเซีย";
 
@@ -455,39 +455,39 @@ namespace Ixrera
 				}
 			} else if (code == 5) {
 				
-				if (temp == SystemLanguage.Korean) {
+				if (deviceLanguage == SystemLanguage.Korean) {
 
 					return "태국어";
 
-				} else if (temp == SystemLanguage.French) {
+				} else if (deviceLanguage == SystemLanguage.French) {
 
 					return "thaï";
 
-				} else if (temp == SystemLanguage.German) {
+				} else if (deviceLanguage == SystemLanguage.German) {
 
 					return "Thai";
 
-				} else if (temp == SystemLanguage.Japanese) {
+				} else if (deviceLanguage == SystemLanguage.Japanese) {
 
 					return "タイ語";
 
-				} else if (temp == SystemLanguage.Spanish) {
+				} else if (deviceLanguage == SystemLanguage.Spanish) {
 
 					return "Tailandés";
 
-				} else if (temp == SystemLanguage.ChineseSimplified) {
+				} else if (deviceLanguage == SystemLanguage.ChineseSimplified) {
 
 					return "泰语";
 
-				} else if (temp == SystemLanguage.ChineseTraditional) {
+				} else if (deviceLanguage == SystemLanguage.ChineseTraditional) {
 
 					return "泰文";
 
-				} else if (temp == SystemLanguage.Indonesian) {
+				} else if (deviceLanguage == SystemLanguage.Indonesian) {
 
 					return "Thailand";
 
-				} else if (temp == SystemLanguage.Thai) {
+				} else if (deviceLanguage == SystemLanguage.Thai) {
 
 					return "ไทย";
 
@@ -498,39 +498,39 @@ namespace Ixrera
 				}
 			} else if (code == 6) {
 				
-				if (temp == SystemLanguage.Korean) {
+				if (deviceLanguage == SystemLanguage.Korean) {
 
 					return "불어";
 
-				} else if (temp == SystemLanguage.French) {
+				} else if (deviceLanguage == SystemLanguage.French) {
 
 					return "français";
 
-				} else if (temp == SystemLanguage.German) {
+				} else if (deviceLanguage == SystemLanguage.German) {
 
 					return "Französisch";
 
-				} else if (temp == SystemLanguage.Japanese) {
+				} else if (deviceLanguage == SystemLanguage.Japanese) {
 
 					return "フランス語";
 
-				} else if (temp == SystemLanguage.Spanish) {
+				} else if (deviceLanguage == SystemLanguage.Spanish) {
 
 					return "Francés";
 
-				} else if (temp == SystemLanguage.ChineseSimplified) {
+				} else if (deviceLanguage == SystemLanguage.ChineseSimplified) {
 
 					return "法语";
 
-				} else if (temp == SystemLanguage.ChineseTraditional) {
+				} else if (deviceLanguage == SystemLanguage.ChineseTraditional) {
 
 					return "法文";
 
-				} else if (temp == SystemLanguage.Indonesian) {
+				} else if (deviceLanguage == SystemLanguage.Indonesian) {
 
 					return "Prancis";
 
-				} else if (temp == SystemLanguage.Thai) {
+				} else if (deviceLanguage == SystemLanguage.Thai) {
 
 					return "ฝรั่งเศส";
 
@@ -541,39 +541,39 @@ namespace Ixrera
 				}
 			} else if (code == 7) {
 				
-				if (temp == SystemLanguage.Korean) {
+				if (deviceLanguage == SystemLanguage.Korean) {
 
 					return "일어";
 
-				} else if (temp == SystemLanguage.French) {
+				} else if (deviceLanguage == SystemLanguage.French) {
 
 					return "japonais";
 
-				} else if (temp == SystemLanguage.German) {
+				} else if (deviceLanguage == SystemLanguage.German) {
 
 					return "Japanisch";
 
-				} else if (temp == SystemLanguage.Japanese) {
+				} else if (deviceLanguage == SystemLanguage.Japanese) {
 
 					return "日本語";
 
-				} else if (temp == SystemLanguage.Spanish) {
+				} else if (deviceLanguage == SystemLanguage.Spanish) {
 
 					return "Japonés";
 
-				} else if (temp == SystemLanguage.ChineseSimplified) {
+				} else if (deviceLanguage == SystemLanguage.ChineseSimplified) {
 
 					return "日语";
 
-				} else if (temp == SystemLanguage.ChineseTraditional) {
+				} else if (deviceLanguage == SystemLanguage.ChineseTraditional) {
 
 					return "日文";
 
-				} else if (temp == SystemLanguage.Indonesian) {
+				} else if (deviceLanguage == SystemLanguage.Indonesian) {
 
 					return "Jepang";
 
-				} else if (temp == SystemLanguage.Thai) {
+				} else if (deviceLanguage == SystemLanguage.Thai) {
 
 					return "ญี่ปุ่น";
 
@@ -584,39 +584,39 @@ namespace Ixrera
 				}
 			} else if (code == 8) {
 				
-				if (temp == SystemLanguage.Korean) {
+				if (deviceLanguage == SystemLanguage.Korean) {
 
 					return "독어";
 
-				} else if (temp == SystemLanguage.French) {
+				} else if (deviceLanguage == SystemLanguage.French) {
 
 					return "allemand";
 
-				} else if (temp == SystemLanguage.German) {
+				} else if (deviceLanguage == SystemLanguage.German) {
 
 					return "Deutsch";
 
-				} else if (temp == SystemLanguage.Japanese) {
+				} else if (deviceLanguage == SystemLanguage.Japanese) {
 
 					return "ドイツ語";
 
-				} else if (temp == SystemLanguage.Spanish) {
+				} else if (deviceLanguage == SystemLanguage.Spanish) {
 
 					return "Alemán";
 
-				} else if (temp == SystemLanguage.ChineseSimplified) {
+				} else if (deviceLanguage == SystemLanguage.ChineseSimplified) {
 
 					return "德语";
 
-				} else if (temp == SystemLanguage.ChineseTraditional) {
+				} else if (deviceLanguage == SystemLanguage.ChineseTraditional) {
 
 					return "德文";
 
-				} else if (temp == SystemLanguage.Indonesian) {
+				} else if (deviceLanguage == SystemLanguage.Indonesian) {
 
 					return "Jerman";
 
-				} else if (temp == SystemLanguage.Thai) {
+				} else if (deviceLanguage == SystemLanguage.Thai) {
 
 					return "เยอรมัน";
 

@@ -28,65 +28,65 @@ namespace Ixrera
 
 		void Awake(){
 
-			SystemLanguage temp = Application.systemLanguage;
+			SystemLanguage deviceLanguage = Application.systemLanguage;
 
-			if (temp == SystemLanguage.Korean) {
+			if (deviceLanguage == SystemLanguage.Korean) {
 
 				txtTitle1.text = "도움주신 분들";
 				txtTitle2.text = "IXRERA <color=RED>♥</color>";
 				txtTitle3.text = "감사합니다.";
 				txtTitle4.text = "IXRERA의 친구들을 소개합니다.";
 
-			} else if (temp == SystemLanguage.French) {
+			} else if (deviceLanguage == SystemLanguage.French) {
 
 				txtTitle1.text = "LES EMPLOYES DE IXRERA";
 				txtTitle2.text = "IXRERA <color=RED>♥</color> nos supporters";
 				txtTitle3.text = "MERCI";
 				txtTitle4.text = "Présentez les employés de IXRERA.";
 
-			} else if (temp == SystemLanguage.German) {
+			} else if (deviceLanguage == SystemLanguage.German) {
 
 				txtTitle1.text = "IXRERA-MENSCHEN";
 				txtTitle2.text = "IXRERA <color=RED>♥</color> unsere Unterstützer";
 				txtTitle3.text = "DANKE";
 				txtTitle4.text = "Vorstellung der Menschen von IXRERA";
 
-			} else if (temp == SystemLanguage.Japanese) {
+			} else if (deviceLanguage == SystemLanguage.Japanese) {
 
 				txtTitle1.text = "IXRERAの人々";
 				txtTitle2.text = "IXRERA <color=RED>♥</color> 当社のサポーターの皆様";
 				txtTitle3.text = "ありがとうございます";
 				txtTitle4.text = "IXRERAの人々をご紹介します。";
 
-			} else if (temp == SystemLanguage.Spanish) {
+			} else if (deviceLanguage == SystemLanguage.Spanish) {
 
 				txtTitle1.text = "PERSONAS IXRERA";
 				txtTitle2.text = "IXRERA <color=RED>♥</color> nuestros partidarios";
 				txtTitle3.text = "GRACIAS";
 				txtTitle4.text = "Presenta a las personas de IXRERA";
 
-			} else if (temp == SystemLanguage.ChineseSimplified) {
+			} else if (deviceLanguage == SystemLanguage.ChineseSimplified) {
 
 				txtTitle1.text = "IXRERA 人物";
 				txtTitle2.text = "IXRERA <color=RED>♥</color> 我们的支持者";
 				txtTitle3.text = "谢谢您";
 				txtTitle4.text = "介绍 IXRERA 的人物。";
 
-			} else if (temp == SystemLanguage.ChineseTraditional) {
+			} else if (deviceLanguage == SystemLanguage.ChineseTraditional) {
 
 				txtTitle1.text = "IXRERA 人";
 				txtTitle2.text = "IXRERA <color=RED>♥</color> 我們的支持者";
 				txtTitle3.text = "多謝";
 				txtTitle4.text = "介紹 IXRERA 的人。";
 
-			} else if (temp == SystemLanguage.Indonesian) {
+			} else if (deviceLanguage == SystemLanguage.Indonesian) {
 
 				txtTitle1.text = "KOMUNITAS IXRERA";
 				txtTitle2.text = "IXRERA <color=RED>♥</color> pendukung kami";
 				txtTitle3.text = "TERIMA KASIH";
 				txtTitle4.text = "Perkenalkan komunitas IXRERA.";
 
-			} else if (temp == SystemLanguage.Thai) {
+			} else if (deviceLanguage == SystemLanguage.Thai) {
 
 				txtTitle1.text = "IXRERA PEOPLE";
 				txtTitle2.text = "IXRERA <color=RED>♥</color> ผู้สนับสนุนเราทุกท่าน";
