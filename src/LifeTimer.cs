@@ -83,13 +83,13 @@ public class LifeTimer : MonoBehaviour {
             // Static.s_lifeTime is the moment lives become full, so the missing lives are the
             // remaining seconds divided by one refill period, rounded up. With a 5 minute fill and
             // 650 s left, ceil(650 / 300) = 3 lives are missing.
-            int time = Mathf.CeilToInt((Static.s_lifeTime - Static.NowTime ()) / (m_fillTime * 60f));
+            int missingLives = Mathf.CeilToInt((Static.s_lifeTime - Static.NowTime ()) / (m_fillTime * 60f));
 
             // A timestamp in the past means nothing is missing, not a negative amount.
-            if (time < 0)
-                time = 0;
+            if (missingLives < 0)
+                missingLives = 0;
             
-            Static.s_lifeCount = Static.s_maxLifeCount - time;
+            Static.s_lifeCount = Static.s_maxLifeCount - missingLives;
         }
 
         if (m_ballCountText)
@@ -132,13 +132,12 @@ public class LifeTimer : MonoBehaviour {
         if (Static.s_lifeCount < Static.s_maxLifeCount) {
             long time = Static.s_lifeTime - Static.NowTime();
             float fillTime = m_fillTime * 60f;
-            int lifeCount = Mathf.CeilToInt(time / fillTime);
+            int missingLives = Mathf.CeilToInt(time / fillTime);
 
-            if (lifeCount < 0)
-                lifeCount = 0;
+            if (missingLives < 0)
+                missingLives = 0;
         
-            int prevLifeCount = Static.s_lifeCount;
-            Static.s_lifeCount = Static.s_maxLifeCount - lifeCount;
+            Static.s_lifeCount = Static.s_maxLifeCount - missingLives;
 
             // The remainder is the time until the next life. 650 s left with 300 s periods gives
             // 50 s, shown as 00:50. An exact multiple leaves no remainder, so a whole period is
@@ -149,15 +148,13 @@ public class LifeTimer : MonoBehaviour {
                 
                 if(m_timerText)
                     m_timerText.text = string.Format("{0:00}:{1:00}", min, sec);
-
-                int secondsForCount = (int)(fillTime) - ((int)time % (int)(fillTime));
             } else {
                 if(m_timerText)
                     m_timerText.text = string.Format("{0:00}:{1:00}", this.m_fillTime, 0);
             }
         } else {
             if(m_timerText)
-                m_timerText.text = string.Format("FULL");
+                m_timerText.text = "FULL";
         }
 
         if (Static.s_lifeCount >= Static.s_maxLifeCount) {
@@ -348,7 +345,7 @@ public class LifeTimer : MonoBehaviour {
         Static.SaveUserData();
 
         if (m_timerText != null) {
-            m_timerText.text = string.Format("FULL");
+            m_timerText.text = "FULL";
         }
     }
 
@@ -404,12 +401,12 @@ public class LifeTimer : MonoBehaviour {
         if (Static.s_lifeCount <= Static.s_maxLifeCount) {
             long time = Static.s_lifeTime - Static.NowTime();
             float fillTime = Static.s_fillTime * 60f;
-            int lifeCount = Mathf.CeilToInt(time / fillTime);
+            int missingLives = Mathf.CeilToInt(time / fillTime);
 
-            if (lifeCount < 0)
-                lifeCount = 0;
+            if (missingLives < 0)
+                missingLives = 0;
 
-            Static.s_lifeCount = Static.s_maxLifeCount - lifeCount;
+            Static.s_lifeCount = Static.s_maxLifeCount - missingLives;
 
             if (Static.s_lifeCount > 0) {
                 if(Static.s_lifeCount == Static.s_maxLifeCount) {

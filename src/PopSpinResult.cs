@@ -53,19 +53,19 @@ public class PopSpinResult : MonoBehaviour
 		// Remaining refill time is turned into lives still missing, rounded up; with a 5-minute
 		// fill and 610 seconds left, that is ceil(610/300) = 3.
 		long time = Static.s_lifeTime - Static.NowTime ();
-		float lifeTime = Static.s_fillTime * 60;
-		int lifeCount = Mathf.CeilToInt ((float)time / lifeTime);
-		if (lifeCount < 0) {
-			lifeCount = 0;
+		float fillTime = Static.s_fillTime * 60;
+		int missingLives = Mathf.CeilToInt (time / fillTime);
+		if (missingLives < 0) {
+			missingLives = 0;
 		}
-		if(lifeCount > 0) {
+		if(missingLives > 0) {
 			int minus = m_ballCount;
 			// If balls won exceed missing lives, the timer is moved back by the missing lives only;
 			// 3 missing and 5 won moves it by 3 fill periods.
-			if(lifeCount - m_ballCount < 0) {
-				minus = lifeCount;
+			if(missingLives - m_ballCount < 0) {
+				minus = missingLives;
 			}
-			Static.s_lifeTime -= (int)(lifeTime * minus);
+			Static.s_lifeTime -= (int)(fillTime * minus);
 		}
 		// The life count rises by every ball won, even when this passes the refill timer's
 		// coverage.
