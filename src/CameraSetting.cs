@@ -18,7 +18,7 @@ public class CameraSetting : MonoBehaviour
 	public void FixedResolution()
 	{
 		float targetAspect = 16f / 9f;
-		float windowAspect = (float)Screen.width / (float)Screen.height;
+		float windowAspect = (float)Screen.width / Screen.height;
 		float scaleheight = 1f;
 
 		if (targetAspect < windowAspect)

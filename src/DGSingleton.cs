@@ -8,7 +8,7 @@ public abstract class DGSingleton<T> : MonoBehaviour where T : DGSingleton<T> {
 			// again.
 			if (DGSingleton<T>._instance == null) {
 				DGSingleton<T>._instance = UnityEngine.Object.FindObjectOfType<T> ();
-				if (!(bool)(UnityEngine.Object)DGSingleton<T>._instance) {
+				if (!DGSingleton<T>._instance) {
 					// With none in the scene, a new object named after the type is created.
 					DGSingleton<T>._instance = new GameObject (typeof(T).ToString ()).AddComponent<T> ();
 				}
@@ -30,7 +30,7 @@ public abstract class DGSingleton<T> : MonoBehaviour where T : DGSingleton<T> {
 	}
 
 	private void OnApplicationQuit () {
-		DGSingleton<T>._instance = (T)null;
+		DGSingleton<T>._instance = null;
 	}
 	#region instance Methods *
 

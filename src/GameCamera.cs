@@ -105,7 +105,7 @@ public class GameCamera : MonoBehaviour
 
 
         float targetAspect = 16f / 9f;
-        float windowAspect = (float)Screen.width / (float)Screen.height;
+        float windowAspect = (float)Screen.width / Screen.height;
         float scaleheight = 1f;
 
         if (targetAspect < windowAspect)

@@ -106,7 +106,7 @@ public class ShopItemScript : MonoBehaviour
 						.SetSKU (result ["json"] ["productId"].str)
 						.SetCategory (type)
 						.SetPrice ((double)product.metadata.localizedPrice)
-						.SetQuantity ((long)m_value)
+						.SetQuantity (m_value)
 						.SetCurrencyCode (product.metadata.isoCurrencyCode)
 					);
 				}

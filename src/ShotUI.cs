@@ -34,7 +34,7 @@ public class ShotUI : MonoBehaviour
         // A missing prefab means no effect is spawned.
         if (prefab != null)
         {
-            GameObject clone = Object.Instantiate(prefab) as GameObject;
+            GameObject clone = Object.Instantiate(prefab);
             clone.transform.SetParent(transform);
             RectTransform rect = clone.GetComponent<RectTransform>();
             if (rect != null)
