@@ -120,10 +120,6 @@ public class PlayerController : MonoBehaviour
     float m_originMaxHealth;
     int m_originSteps;
 
-    /// <summary>
-    /// Shot callback from ShotWithDir. Init runs it once the ball is gone and clears it, as
-    /// InitHealth does.
-    /// </summary>
     int m_newHealth = -1;
 
     void Awake()
@@ -871,15 +867,19 @@ public class PlayerController : MonoBehaviour
         shotAnimation.InitAnimation(m_bodyPosy);
     }
 
+    /// <summary>
+    /// Shot callback from ShotWithDir. Init runs it once the ball is gone and clears it, as
+    /// InitHealth does.
+    /// </summary>
     System.Action m_shotDone;
 
-    public void ShotWithDir(Vector3 pos, System.Action done)
+    public void ShotWithDir(Vector3 direction, System.Action done)
     {
         m_timer.DOKill();
         m_topTimer.DOKill();
 
         m_shotDone = done;
-        dir = pos;
+        dir = direction;
         Shot();
     }
 
@@ -1007,7 +1007,7 @@ public class PlayerController : MonoBehaviour
                 // reaching 0 at index steps + m_plusLine; later dots get negative alpha.
                 for (int i = 0; i < steps + 5 + m_plusLine; i++)
                 {
-                    GameObject line = Instantiate(prefabLine, transform.position, Quaternion.identity) as GameObject;
+                    GameObject line = Instantiate(prefabLine, transform.position, Quaternion.identity);
                     line.transform.SetParent(lineObject.transform, true);
                     SpriteRenderer spr = line.GetComponent<SpriteRenderer>();
                     if (spr != null)
@@ -1016,7 +1016,7 @@ public class PlayerController : MonoBehaviour
                         color.a = 1 - (i / ((float)steps + m_plusLine));
                         spr.color = color;
                     }
-                    linePrefabs.Add(line as GameObject);
+                    linePrefabs.Add(line);
                 }
             }
 
@@ -1043,8 +1043,8 @@ public class PlayerController : MonoBehaviour
                 linePrefabs[i].transform.position = position;
             }
 
-            bool isDisableZoom = true;
-            if (isDisableZoom && GameCamera.Instance != null)
+            bool isFollow = true;
+            if (isFollow && GameCamera.Instance != null)
             {
                 // The camera follows the highest dot, the apex of the predicted arc.
                 GameCamera.Instance.Follow(linePrefabs[maxIndex].transform, 15f);

@@ -135,7 +135,7 @@ public class SlingShot : MonoBehaviour
                         if (Application.isEditor) {
                             shotUI.CancelEffect (GetConvertPosition (Input.mousePosition));
                         } else if (Input.touchCount > 1) {
-                            shotUI.CancelEffect (GetConvertPosition ((Vector3)Input.touches [1].position));
+                            shotUI.CancelEffect (GetConvertPosition (Input.touches [1].position));
                         }
                     }
 
@@ -199,7 +199,7 @@ public class SlingShot : MonoBehaviour
                                     if (Application.isEditor) {
                                         shotUI.CancelEffect (GetConvertPosition (Input.mousePosition));
                                     } else if (Input.touchCount > 1) {
-                                        shotUI.CancelEffect (GetConvertPosition ((Vector3)Input.touches [1].position));
+                                        shotUI.CancelEffect (GetConvertPosition (Input.touches [1].position));
                                     }
                                 }
 
@@ -399,22 +399,22 @@ public class SlingShot : MonoBehaviour
                     lineObject.transform.SetParent(transform, false);
                 }
                 for (int i = 0; i < steps + 5; i++) {
-                    GameObject e = Instantiate (prefabLine, transform.position, Quaternion.identity) as GameObject;
-                    e.transform.SetParent (lineObject.transform, true);
+                    GameObject line = Instantiate (prefabLine, transform.position, Quaternion.identity);
+                    line.transform.SetParent (lineObject.transform, true);
 
-                    SpriteRenderer spRender = e.GetComponent<SpriteRenderer> ();
+                    SpriteRenderer spRender = line.GetComponent<SpriteRenderer> ();
                     if (spRender != null) {
                         Color temp = spRender.color;
-                        temp.a = 1f - (float)i / (float)steps;
+                        temp.a = 1f - (float)i / steps;
                         spRender.color = temp;
                     }
 
-                    linePrefabs.Add (e);
+                    linePrefabs.Add (line);
                 }
             }
 
-            int longMaxTmpId = 0;
-            float longMaxTmpY = -100f;
+            int maxIndex = 0;
+            float maxHeight = -100f;
             for (int i = 0; i < linePrefabs.Count; i++) {
                 // 调整为与物体预测轨迹一致
                 float time = periodStep * disapearSteps + i * periodStep; // Time that will pass till the next step
@@ -425,10 +425,10 @@ public class SlingShot : MonoBehaviour
                 y = magnitude * time * Mathf.Sin (angle * Mathf.Deg2Rad) - ((gravity + 0.25f) * time * time) / 2; // Position on the Y axis at this time
 
                 // The highest dot is tracked so the camera can follow the apex of the arc.
-                if (startPos.y + y > longMaxTmpY)
+                if (startPos.y + y > maxHeight)
                 {
-                    longMaxTmpY = startPos.y + y;
-                    longMaxTmpId = i;
+                    maxHeight = startPos.y + y;
+                    maxIndex = i;
                 }
 
                 // Depth comes from lineDepth, not the ball's z.
@@ -444,7 +444,7 @@ public class SlingShot : MonoBehaviour
 
             if (isFollow && GameCamera.Instance != null)
             {
-                GameCamera.Instance.Follow(linePrefabs[longMaxTmpId].transform, 15f);
+                GameCamera.Instance.Follow(linePrefabs[maxIndex].transform, 15f);
             }
         }
     }
