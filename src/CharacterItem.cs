@@ -37,7 +37,7 @@ public class CharacterItem : MonoBehaviour {
             if (index >= 0) {
                 // Level 10 hides the enchant button; an item absent from the owned list leaves its
                 // state untouched.
-                if (Static.s_itemHead[index].m_level == 10) {
+                if (Static.s_itemHead[index].m_level == Static.s_itemHead[index].m_maxLevel) {
                     GetComponent<ItemData>().m_btnEnchant.gameObject.SetActive(false);
                 } else {
                     GetComponent<ItemData>().m_btnEnchant.gameObject.SetActive(true);
@@ -73,7 +73,7 @@ public class CharacterItem : MonoBehaviour {
 
             int index = Static.s_itemBody.FindIndex(x => x.m_index == Static.s_bodyIndex);
             if (index >= 0) {
-                if (Static.s_itemBody[index].m_level == 10) {
+                if (Static.s_itemBody[index].m_level == Static.s_itemBody[index].m_maxLevel) {
                     GetComponent<ItemData>().m_btnEnchant.gameObject.SetActive(false);
                 } else {
                     GetComponent<ItemData>().m_btnEnchant.gameObject.SetActive(true);
@@ -92,7 +92,7 @@ public class CharacterItem : MonoBehaviour {
 
             int index = Static.s_itemStick.FindIndex(x => x.m_index == Static.s_stickIndex);
             if (index >= 0) {
-                if (Static.s_itemStick[index].m_level == 10) {
+                if (Static.s_itemStick[index].m_level == Static.s_itemStick[index].m_maxLevel) {
                     GetComponent<ItemData>().m_btnEnchant.gameObject.SetActive(false);
                 } else {
                     GetComponent<ItemData>().m_btnEnchant.gameObject.SetActive(true);

@@ -118,8 +118,7 @@ public class GameManager : MonoBehaviour {
 
 			count++;
 
-			long temp = Static.NowTime();
-			PlayerPrefs.SetString("DailyBonusTimer", DGCipher.EncryptXOR(temp.ToString()));
+			PlayerPrefs.SetString("DailyBonusTimer", DGCipher.EncryptXOR(Static.NowTime().ToString()));
 			PlayerPrefs.SetString("DailyBonusCount", DGCipher.EncryptXOR(count.ToString()));
 			PlayerPrefs.Save();
 
@@ -169,8 +168,7 @@ public class GameManager : MonoBehaviour {
 				if (count >= 7)
 					count = 0;
 
-				long temp = Static.NowTime();
-				PlayerPrefs.SetString("DailyBonusTimer", DGCipher.EncryptXOR(temp.ToString()));
+				PlayerPrefs.SetString("DailyBonusTimer", DGCipher.EncryptXOR(Static.NowTime().ToString()));
 				PlayerPrefs.SetString("DailyBonusCount", DGCipher.EncryptXOR(count.ToString()));
 				PlayerPrefs.Save();
 
@@ -202,8 +200,7 @@ public class GameManager : MonoBehaviour {
 
 					count++;
 
-					long temp = Static.NowTime();
-					PlayerPrefs.SetString("DailyBonusTimer", DGCipher.EncryptXOR(temp.ToString()));
+					PlayerPrefs.SetString("DailyBonusTimer", DGCipher.EncryptXOR(Static.NowTime().ToString()));
 					PlayerPrefs.SetString("DailyBonusCount", DGCipher.EncryptXOR(count.ToString()));
 					PlayerPrefs.Save();
 
@@ -289,7 +286,7 @@ public class GameManager : MonoBehaviour {
 	public void SelectStage ( int index )
 	{
 		selectedStage = index;
-		gameMode = 0;
+		gameMode = GameMode.NORMAL;
 	}
 	
 	/// <summary>
@@ -330,12 +327,12 @@ public class GameManager : MonoBehaviour {
 	}
 
 	public void PlayInfinite () {
-		gameMode = 2;
+		gameMode = GameMode.INFINITE;
 		MoveGame();
 	}
 
 	public void PlayHard () {
-		gameMode = 1;
+		gameMode = GameMode.HARD;
 		MoveGame();
 	}
 
@@ -361,11 +358,11 @@ public class GameManager : MonoBehaviour {
 
     public void MoveGame()
 	{
-		if (gameMode != 2)
+		if (gameMode != GameMode.INFINITE)
 		{
 			m_stageSwitcher.gameObject.SetActive(false);
 
-			if (gameMode == 1)
+			if (gameMode == GameMode.HARD)
 			{
 				// The challenge label shows 20 stages per hell index plus 0.5, so index 0 shows
 				// 20.5.
@@ -404,7 +401,7 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     public void ToMain()
     {
-        if (gameMode != 2)
+        if (gameMode != GameMode.INFINITE)
         {
             m_stageToMain.gameObject.SetActive(false);
             m_stageToMain.gameObject.SetActive(true);

@@ -73,7 +73,7 @@ public class MapController : MonoBehaviour {
 		// m_startIndex) * 10 + cell. This slot equals the level index only while every array holds
 		// ten "Level" children. For example, index 23 with m_startIndex 2 gives array 4, cell 3,
 		// slot 23. Subtracting from 65 puts that stage 65 units ahead of the map origin.
-		m_movePosZ = 65f - m_stagePosZ [((arrayIndex - m_startIndex) * 10) + stageIndex];
+		m_movePosZ = 65f - m_stagePosZ [((arrayIndex - m_startIndex) * m_stageCount) + stageIndex];
 
 		if (m_movePosZ > m_startPos) {
 			m_movePosZ = m_startPos;
@@ -139,7 +139,7 @@ public class MapController : MonoBehaviour {
 		if (m_arrow != null) {
 			Destroy (m_arrow);
 		}
-		m_arrow = Instantiate (GameManager.Instance.m_levelArrowObject) as GameObject;
+		m_arrow = Instantiate (GameManager.Instance.m_levelArrowObject);
 		m_arrow.transform.SetParent (m_mapParent.GetChild (arrayIndex).GetChild (stageIndex));
 		m_arrow.transform.localPosition = new Vector3 (0f, 1.0f, 0f);
 		m_arrow.transform.localScale = Vector3.one;
@@ -218,7 +218,7 @@ public class MapController : MonoBehaviour {
 				if (m_arrow != null) {
 					Destroy (m_arrow);
 				}
-				m_arrow = Instantiate (GameManager.Instance.m_levelArrowObject) as GameObject;
+				m_arrow = Instantiate (GameManager.Instance.m_levelArrowObject);
 				m_arrow.transform.SetParent (m_mapParent.GetChild (arrayIndex).GetChild (stageIndex));
 				m_arrow.transform.localPosition = new Vector3 (0f, 1.0f, 0f);
 				m_arrow.transform.localScale = Vector3.one;
@@ -227,7 +227,7 @@ public class MapController : MonoBehaviour {
 					if (m_arrow != null) {
 						Destroy (m_arrow);
 					}
-					m_arrow = Instantiate (GameManager.Instance.m_levelArrowObject) as GameObject;
+					m_arrow = Instantiate (GameManager.Instance.m_levelArrowObject);
 					m_arrow.transform.SetParent (m_hardMapParent.GetChild (Static.s_highLevel / 20 - 1));
 					m_arrow.transform.localPosition = new Vector3 (0f, 1.0f, 0f);
 					m_arrow.transform.localScale = Vector3.one;
@@ -288,14 +288,14 @@ public class MapController : MonoBehaviour {
 
 		// Both values are width/height. standardSize is the smaller ratio over the larger one, so
 		// it stays at or below 1 and equals 1 only at 16:9.
-		float designHeight = 16.0f / 9.0f;
-		float deviceHeight = (float)Screen.width / (float)Screen.height;
+		float designAspect = 16.0f / 9.0f;
+		float deviceAspect = (float)Screen.width / Screen.height;
 		float standardSize = 1.0f;
-		if (designHeight < deviceHeight) { 
-			standardSize = designHeight / deviceHeight;
+		if (designAspect < deviceAspect) { 
+			standardSize = designAspect / deviceAspect;
 		}
-		else if (designHeight > deviceHeight) {  
-			standardSize = deviceHeight / designHeight;
+		else if (designAspect > deviceAspect) {  
+			standardSize = deviceAspect / designAspect;
 		}
 		float defaultFieldOfView = m_endCameraFieldOfView;
 		// The FOV is widened by the aspect mismatch. On a 4:3 screen, 1.333 / 1.778 = 0.75, so the
@@ -553,46 +553,46 @@ public class MapController : MonoBehaviour {
 								}
 							}
 							if (stageFriendCount[level] < 3) {
-								GameObject obj = Instantiate (m_faceFrame) as GameObject;
+								GameObject faceObj = Instantiate (m_faceFrame);
 								int stageArrayIndex = (level / m_stageCount) + m_startIndex;
 								int stageCellIndex = (level % m_stageCount);
 								Transform stage = m_mapParent.GetChild (stageArrayIndex).GetChild (stageCellIndex);
-								obj.transform.SetParent (stage);
-								obj.transform.localPosition = new Vector3(11f, 2.5f, 0f);
-								obj.transform.localScale = new Vector3(5f, 5f, 1f);
+								faceObj.transform.SetParent (stage);
+								faceObj.transform.localPosition = new Vector3(11f, 2.5f, 0f);
+								faceObj.transform.localScale = new Vector3(5f, 5f, 1f);
 
 								Sprite sprite = Sprite.Create (result.Texture as Texture2D, new Rect (0, 0, result.Texture.width, result.Texture.height), Vector2.one * 0.5f, 100);
-								obj.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = sprite;
+								faceObj.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = sprite;
 								// Lower levels get higher sorting orders, with three slots per
 								// stage and later faces drawn above earlier ones. For example,
 								// with stageCount 100, the second face on level 5 gets 300 - 15 +
 								// 6 + 1 = 292.
-								obj.GetComponent<SpriteRenderer>().sortingOrder = GameManager.Instance.stageCount * 3 - level * 3 + 6 + stageFriendCount[level];
-								obj.transform.GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = GameManager.Instance.stageCount * 3 - level * 3 + 6 + stageFriendCount[level];
+								faceObj.GetComponent<SpriteRenderer>().sortingOrder = GameManager.Instance.stageCount * 3 - level * 3 + 6 + stageFriendCount[level];
+								faceObj.transform.GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = GameManager.Instance.stageCount * 3 - level * 3 + 6 + stageFriendCount[level];
 								stageFriendCount[level]++;
-								obj.GetComponent<FaceButton> ().m_isMe = isMe;
+								faceObj.GetComponent<FaceButton> ().m_isMe = isMe;
 
-								stageFriendFace [level].Add (obj.GetComponent<FaceButton> ());
+								stageFriendFace [level].Add (faceObj.GetComponent<FaceButton> ());
 
-								obj.GetComponent<EasyTouchTrigger> ().enabled = false;
+								faceObj.GetComponent<EasyTouchTrigger> ().enabled = false;
 
 								// From the second face on, the newest face becomes the tappable
 								// button. It collects the earlier faces as children, and the
 								// player's own picture is swapped onto it so it shows in front.
 								if (stageFriendCount[level] > 1) {
 									for (int i = stageFriendFace [level].Count - 1; i >= 0; i--) {
-										obj.GetComponent<EasyTouchTrigger> ().enabled = true;
-										obj.GetComponent<BoxCollider> ().enabled = true;
+										faceObj.GetComponent<EasyTouchTrigger> ().enabled = true;
+										faceObj.GetComponent<BoxCollider> ().enabled = true;
 										if (stageFriendFace[level][i].m_isMe) {
 											Sprite childSprite = stageFriendFace[level][i].transform.GetChild(0).GetComponent<SpriteRenderer>().sprite;
-											Sprite mainSprite = obj.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite;
+											Sprite mainSprite = faceObj.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite;
 											stageFriendFace[level][i].transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = mainSprite;
-											obj.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = childSprite;
+											faceObj.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = childSprite;
 										}
-										obj.GetComponent<FaceButton> ().m_children.Add (stageFriendFace [level] [i].transform);
-										obj.GetComponent<FaceButton> ().SetChildPos ();
+										faceObj.GetComponent<FaceButton> ().m_children.Add (stageFriendFace [level] [i].transform);
+										faceObj.GetComponent<FaceButton> ().SetChildPos ();
 
-										m_faceButtons.Add (obj.GetComponent<FaceButton> ());
+										m_faceButtons.Add (faceObj.GetComponent<FaceButton> ());
 									}
 								}
 
@@ -692,39 +692,39 @@ public class MapController : MonoBehaviour {
 				level = GameManager.Instance.stageCount - 1;
 			}
 			if (stageFriendCount [level] < 3) {
-				GameObject obj = Instantiate (m_faceFrame) as GameObject;
+				GameObject faceObj = Instantiate (m_faceFrame);
 				int stageArrayIndex = (level / m_stageCount) + m_startIndex;
 				int stageCellIndex = (level % m_stageCount);
 				Transform stage = m_mapParent.GetChild (stageArrayIndex).GetChild (stageCellIndex);
-				obj.transform.SetParent (stage);
-				obj.transform.localPosition = new Vector3 (11f, 2.5f, 0f);
-				obj.transform.localScale = new Vector3 (5f, 5f, 1f);
+				faceObj.transform.SetParent (stage);
+				faceObj.transform.localPosition = new Vector3 (11f, 2.5f, 0f);
+				faceObj.transform.localScale = new Vector3 (5f, 5f, 1f);
 
-				obj.transform.GetChild (0).GetComponent<SpriteRenderer> ().sprite = sprite;
-				obj.GetComponent<SpriteRenderer>().sortingOrder = GameManager.Instance.stageCount * 3 - level * 3 + 6 + stageFriendCount[level];
-				obj.transform.GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = GameManager.Instance.stageCount * 3 - level * 3 + 6 + stageFriendCount[level];
+				faceObj.transform.GetChild (0).GetComponent<SpriteRenderer> ().sprite = sprite;
+				faceObj.GetComponent<SpriteRenderer>().sortingOrder = GameManager.Instance.stageCount * 3 - level * 3 + 6 + stageFriendCount[level];
+				faceObj.transform.GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = GameManager.Instance.stageCount * 3 - level * 3 + 6 + stageFriendCount[level];
 				stageFriendCount[level]++;
 
-				stageFriendFace [level].Add (obj.GetComponent<FaceButton> ());
+				stageFriendFace [level].Add (faceObj.GetComponent<FaceButton> ());
 
-				obj.GetComponent<EasyTouchTrigger> ().enabled = false;
+				faceObj.GetComponent<EasyTouchTrigger> ().enabled = false;
 
 				// Same stacking rule as the live friend faces: the newest face on a stage owns the
 				// others.
 				if (stageFriendCount [level] > 1) {
 					for (int j = stageFriendFace [level].Count - 1; j >= 0; j--) {
-						obj.GetComponent<EasyTouchTrigger> ().enabled = true;
-						obj.GetComponent<BoxCollider> ().enabled = true;
+						faceObj.GetComponent<EasyTouchTrigger> ().enabled = true;
+						faceObj.GetComponent<BoxCollider> ().enabled = true;
 						if(stageFriendFace[level][j].m_isMe) {
 							Sprite childSprite = stageFriendFace[level][j].transform.GetChild(0).GetComponent<SpriteRenderer>().sprite;
-							Sprite mainSprite = obj.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite;
+							Sprite mainSprite = faceObj.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite;
 							stageFriendFace[level][j].transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = mainSprite;
-							obj.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = childSprite;
+							faceObj.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = childSprite;
 						}
-						obj.GetComponent<FaceButton> ().m_children.Add (stageFriendFace [level] [j].transform);
-						obj.GetComponent<FaceButton> ().SetChildPos ();
+						faceObj.GetComponent<FaceButton> ().m_children.Add (stageFriendFace [level] [j].transform);
+						faceObj.GetComponent<FaceButton> ().SetChildPos ();
 
-						m_faceButtons.Add (obj.GetComponent<FaceButton> ());
+						m_faceButtons.Add (faceObj.GetComponent<FaceButton> ());
 					}
 				}
 			}

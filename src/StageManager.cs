@@ -316,8 +316,6 @@ public class StageManager : MonoBehaviour
                 if (!m_isContinue)
                 {
                     // 현재 레벨범위를 카운트로 확인한다.
-                    int _LevelCount = Enum.GetNames(typeof(StageLevel)).Length;
-
                     int currentRange = 0;
                     // currentRange counts the thresholds in m_infiniteLevelRange that
                     // InfiniteCount has passed. It selects the stage pool: 1 gives LEVEL_1 plus
@@ -337,7 +335,7 @@ public class StageManager : MonoBehaviour
                     {
                         // Clear empties the old list before the reference is replaced. This
                         // matters while the old list is still the stages field assigned in the
-                        // normal branch below.
+                        // normal branch above.
                         sortStages.Clear();
                         sortStages = stages.FindAll(a => a.stageLevel == StageLevel.LEVEL_1);
 
@@ -873,7 +871,7 @@ public class StageManager : MonoBehaviour
         int Count = 0;
         for (int i = 0; i < WindRate.Length - WindType; i++)
         {
-            Count += (int)(WindRate[i]);
+            Count += WindRate[i];
             if (Random < Count)
             {
                 // WindType offsets into WindValue so the picked tier lines up with the same
@@ -958,7 +956,7 @@ public class StageManager : MonoBehaviour
                         int beforeMedalIndex = Static.s_themeOpenData[GameManager.Instance.selectedHellStage].GetMedalIndex();
 
                         int gainStageCount = (GameManager.Instance.selectedHellStage + 1) * 2;
-                        int goldCount = gainStageCount * 5 - playCount * gainStageCount; ;
+                        int goldCount = gainStageCount * 5 - playCount * gainStageCount;
                         goldCount -= (Instance.hitMaxCount - Instance.GetHitCount()) * gainStageCount;
                         if (goldCount <= 0)
                         {
